@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Colors;
+using Autodesk.AutoCAD.ApplicationServices.Core;
+using AutoCADPelneren.Utility;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.Internal;
+using Autodesk.AutoCAD.Runtime;
+
+namespace AutoCADPelneren.Model
+{
+    /// <summary>
+    /// Highlights entities by recolouring them and remembers them so their earlier colour can be
+    /// put back.
+    /// </summary>
+    public class SelectionModel
+    {
+        // data
+        private static List<Entity> m_lastSelectedEntiyies = new List<Entity>();
+        /// <summary>
+        /// One colour covers the whole set: the colour the last highlighted entity had. Restoring
+        /// gives every remembered entity this colour.
+        /// </summary>
+        private static Color m_lastSelectedColor;
+
+        public static void SelectObject(List<string> Ids)
+        {
+            try
+            {                
+                Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+                Database db = doc.Database;
+                doc.LockDocument();
+
+
+                using (Transaction objTransaction = db.TransactionManager.StartTransaction())
+                {
+                    // The previous highlight is undone first. Reading the colour below then gives
+                    // the original colour, even when an entity is selected again.
+                    if (m_lastSelectedEntiyies != null)
+                    {
+                        foreach ( var en in m_lastSelectedEntiyies)
+                        {
+                            if (!en.IsErased)
+                            {
+                                var ent = AutoCADPojo.GetAutoCADEntity(en.Id, objTransaction);
+                                Entity changableEnt = ent as Entity;
+                                
+                                // Only hatches are recoloured, and any other entity is replaced by
+                                // its attached hatch. The list stores the hatch itself, so this
+                                // branch is skipped on restore.
+                                if (!(ent is Hatch))
+                                {
+                                    changableEnt = EntityManager.getHatchAttachedWith(changableEnt, objTransaction);
+                                }
+                                changableEnt.Color = m_lastSelectedColor;
+                            }                                                   
+                            
+                        }
+                        // A fresh list keeps a later call from restoring these entities again.
+                        m_lastSelectedEntiyies = new List<Entity>();
+                    }
+                    foreach (string Id in Ids)
+                    {
+
+                        var ent = AutoCADPojo.GetAutoCADEntity(Id, objTransaction);
+                        if (!(ent is Hatch))
+                        {
+                            ent = EntityManager.getHatchAttachedWith(ent, objTransaction);
+                        }
+                        m_lastSelectedColor = ent.Color;
+                        ent.Color = Color.FromRgb(255, 255, 153);
+                        m_lastSelectedEntiyies.Add(ent);
+
+                    }
+                    db.TransactionManager.QueueForGraphicsFlush();
+                    Utils.FlushGraphics();
+                    // An exception before this commit discards every colour change made in this
+                    // call.
+                    objTransaction.Commit();
+                }
+                         
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Undoes the current highlight and forgets the set. With nothing remembered, it only
+        /// commits an empty transaction.
+        /// </summary>
+        public static void RemoveAllSelection()
+        {
+            try
+            {
+                Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+                Database db = doc.Database;
+                doc.LockDocument();
+
+
+                using (Transaction objTransaction = db.TransactionManager.StartTransaction())
+                {
+                    if (m_lastSelectedEntiyies != null)
+                    {
+                        foreach (var en in m_lastSelectedEntiyies)
+                        {
+                            if (!en.IsErased)
+                            {
+                                var ent = AutoCADPojo.GetAutoCADEntity(en.Id, objTransaction);
+                                Entity changableEnt = ent as Entity;
+                                if (!(ent is Hatch))
+                                {
+                                    changableEnt = EntityManager.getHatchAttachedWith(changableEnt, objTransaction);
+                                }
+                                changableEnt.Color = m_lastSelectedColor;
+                            }
+                        }
+                        m_lastSelectedEntiyies = new List<Entity>();
+                    }
+                    db.TransactionManager.QueueForGraphicsFlush();
+                    Utils.FlushGraphics();
+                    objTransaction.Commit();
+                }
+
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}
