@@ -1,4 +1,3 @@
-using AutoCADPelneren.DxfEditor.DatabaseModel;
 using AutoCADPelneren.Utility;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;

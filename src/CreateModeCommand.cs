@@ -15,7 +15,6 @@ using Color = Autodesk.AutoCAD.Colors.Color;
 
 namespace AutoCADPelneren
 {
-    public enum ChoseSelectionMode { Boundary, Drawing,None }
     /// <summary>
     /// Drives interactive creation of PelneRen components in model space: collects points or an
     /// inner point from the editor, builds a solid hatch on the PelneRenForAutoCAD layer, binds it
@@ -25,6 +24,7 @@ namespace AutoCADPelneren
     public class CreateModeCommand
     {
         private const string sLayerName = "PelneRenForAutoCAD";
+        public const string layerName = sLayerName;
         private static CreateModeCommand m_Insatance;
 
         public delegate void AttachOcurringEvent();
@@ -109,6 +109,15 @@ namespace AutoCADPelneren
             {
                 return null;
             }
+        }
+
+        /// <summary>
+        /// Ribbon entry: starts the creation loop for the chosen component type and mode, as the
+        /// creation-mode buttons do.
+        /// </summary>
+        public void Run()
+        {
+            AttachEvent();
         }
 
         public void AttachEvent()

@@ -1,12 +1,7 @@
 using AutoCADPelneren.Comms;
-using AutoCADPelneren.Enums;
 using AutoCADPelneren.Forms.Editors;
 using AutoCADPelneren.Model;
-using AutoCADPelneren.Model.CommandRollBack;
 using AutoCADPelneren.Utility;
-using AutoCADPelneren.Utility.Regions.Cracs;
-using AutoCADPelneren.Utility.Regions.Racks;
-using AutoCADPelneren.Utility.Regions.Rooms;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;

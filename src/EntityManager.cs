@@ -9,15 +9,13 @@ using Autodesk.AutoCAD.Windows.Data;
 using Newtonsoft.Json;
 using AutoCADPelneren.Comms;
 using Newtonsoft.Json.Linq;
-using AutoCADPelneren.Enums;
-using AutoCADPelneren.Model.CommandRollBack;
 using AutoCADPelneren.Utility;
 using AutoCADPelneren.Model;
 using Document = Autodesk.AutoCAD.ApplicationServices.Document;
 
 namespace AutoCADPelneren {
-    internal class EntityManager {
-        public static PelneRenForAutoCADComponent getDataToDump(Entity selectedObj) {
+    internal static class EntityManager {
+        public static PelneRenForAutoCADComponent getDataToDump(this Entity selectedObj) {
             try {
                 ResultBuffer rb = selectedObj.XData;
                 PelneRenForAutoCADComponent result = null;
@@ -138,7 +136,7 @@ namespace AutoCADPelneren {
         /// Serialises the component and writes it as XData under the "PelneRenForAutoCAD"
         /// application name, replacing whatever XData the entity held.
         /// </summary>
-        public static void DumpObjectIntoEnity(Entity globalentity, PelneRenForAutoCADComponent comp) {
+        public static void DumpObjectIntoEnity(this Entity globalentity, PelneRenForAutoCADComponent comp) {
             try {
                 var entity = globalentity;
                 Document doc = Application.DocumentManager.MdiActiveDocument;
@@ -184,7 +182,7 @@ namespace AutoCADPelneren {
         /// Writes a raw string as XData with no transaction of its own, so the caller must already
         /// hold the entity open for write.
         /// </summary>
-        public static void DumpObjectIntoEnity(Entity entity, String value) {
+        public static void DumpObjectIntoEnity(this Entity entity, String value) {
             try {
                 AddRegAppTableRecord("PelneRenForAutoCAD");
                 ResultBuffer value1 = new ResultBuffer(new TypedValue(1001, "PelneRenForAutoCAD"), new TypedValue(1000, value));
@@ -317,7 +315,7 @@ namespace AutoCADPelneren {
         /// <summary>
         /// Returns the part before the comma of the 1000 string, so "12,34" gives "12".
         /// </summary>
-        public static string getData(ResultBuffer rb) {
+        public static string getData(this ResultBuffer rb) {
             try {
                 string result = null;
                 if (rb != null) {

@@ -6,6 +6,7 @@ namespace AutoCADPelneren
     
 
     using Autodesk.AutoCAD.ApplicationServices;
+    using AutoCADPelneren.Comms;
     using DatabaseServices = Autodesk.AutoCAD.DatabaseServices;
 
     

@@ -1,7 +1,5 @@
 using AutoCADPelneren.Comms;
 using AutoCADPelneren.Model;
-using AutoCADPelneren.View;
-using AutoCADPelneren.ViewModel;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;

@@ -1,4 +1,3 @@
-using AutoCADPelneren.Common;
 using System.Windows;
 
 namespace AutoCADPelneren.Forms

@@ -6,7 +6,6 @@ using AutoCADPelneren.Utility;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Internal;
-using Autodesk.AutoCAD.Runtime;
 
 namespace AutoCADPelneren.Model
 {

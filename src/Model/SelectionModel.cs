@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.ApplicationServices.Core;
 using AutoCADPelneren.Utility;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Internal;
-using Autodesk.AutoCAD.Runtime;
 
 namespace AutoCADPelneren.Model
 {

@@ -16,7 +16,7 @@ namespace AutoCADPelneren.Utility
     /// Helpers that open drawing entities inside a caller's transaction. Every failure returns
     /// null, so callers have to check the result.
     /// </summary>
-    class AutoCADPojo
+    static class AutoCADPojo
     {
         /// <summary>
         /// Get AutoCAD entity by id
@@ -46,7 +46,7 @@ namespace AutoCADPelneren.Utility
         /// <param name="acTrans">transaction</param>
         /// <returns>Autocad entity</returns>
         [HandleProcessCorruptedStateExceptions, SecurityCritical]
-        public static Entity GetAutoCADEntity(ObjectId entityId, Transaction acTrans)
+        public static Entity GetAutoCADEntity(this ObjectId entityId, Transaction acTrans)
         {
             try
             {

@@ -47,7 +47,7 @@ namespace AutoCADPelneren.Forms.Editors
             unitValues.Add(UnitsValue.Kilometers);
             unitValues.Add(UnitsValue.LightYears);
             unitValues.Add(UnitsValue.Meters);
-            unitValues.Add(UnitsValue.Microinches);
+            unitValues.Add(UnitsValue.MicroInches);
             unitValues.Add(UnitsValue.Microns);
             unitValues.Add(UnitsValue.Miles);
             unitValues.Add(UnitsValue.Millimeters);

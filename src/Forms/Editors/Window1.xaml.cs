@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using AutoCADPelneren.ACDB;
 
 namespace AutoCADPelneren.Forms.Editors
 {

@@ -1,0 +1,42 @@
+using AutoCADPelneren.Comms;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+
+namespace AutoCADPelneren.Tests
+{
+    /// <summary>
+    /// Lays a component on the drawing as the plug-in keeps it: an outline and a hatch on the
+    /// layer, the component's data in the hatch through EntityManager.DumpObjectIntoEnity.
+    /// </summary>
+    static class Drawing
+    {
+        public static Hatch Add(Document doc, PelneRenForAutoCADComponent comp, double x1, double y1, double x2, double y2)
+        {
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead);
+                var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                var outline = new Polyline(4) { Layer = CreateModeCommand.layerName, Closed = true };
+                outline.AddVertexAt(0, new Point2d(x1, y1), 0, 0, 0);
+                outline.AddVertexAt(1, new Point2d(x1, y2), 0, 0, 0);
+                outline.AddVertexAt(2, new Point2d(x2, y2), 0, 0, 0);
+                outline.AddVertexAt(3, new Point2d(x2, y1), 0, 0, 0);
+                model.AppendEntity(outline);
+                tr.AddNewlyCreatedDBObject(outline, true);
+                var hatch = new Hatch { Layer = CreateModeCommand.layerName, Color = CreateModeCommand.ChoseColorForTypes(ComponentTypes.Component) };
+                model.AppendEntity(hatch);
+                tr.AddNewlyCreatedDBObject(hatch, true);
+                hatch.AppendLoop(HatchLoopTypes.Outermost, new ObjectIdCollection(new[] { outline.ObjectId }));
+                comp.BoundsMin.X = x1;
+                comp.BoundsMin.Z = y1;
+                comp.BoundsMax.X = x2;
+                comp.BoundsMax.Z = y2;
+                hatch.DumpObjectIntoEnity(comp);
+                outline.DumpObjectIntoEnity(hatch.ObjectId.OldId.ToString());
+                tr.Commit();
+                return hatch;
+            }
+        }
+    }
+}

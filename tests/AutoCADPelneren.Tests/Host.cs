@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using AutoCADPelneren.Comms;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AutoCADPelneren.Tests
+{
+    /// <summary>
+    /// The host's part in the tests: a new drawing for each test, with the plug-in's document
+    /// model dropped so that it follows the new drawing.
+    /// </summary>
+    static class Host
+    {
+        static int s_Drawings;
+
+        public static Document NewDrawing(UnitsValue units = UnitsValue.Millimeters)
+        {
+            Document doc = Application.DocumentManager.Add("Test" + (++s_Drawings) + ".dwg");
+            doc.Database.Insunits = units;
+            PelneRenForAutoCADDocument.Doucument.SetDocumentNull();
+            PelneRenForAutoCADRoom.SetRoom(null);
+            return doc;
+        }
+
+        public static void Input(string lines)
+        {
+            Console.SetIn(new StringReader(lines));
+        }
+    }
+}
