@@ -111,7 +111,7 @@ namespace AutoCADPelneren
         {
             try
             {
-               
+                new RibbonUI().ShowRibbon();
             }
             catch (Autodesk.AutoCAD.Runtime.Exception)
             {

@@ -8,10 +8,33 @@ namespace AutoCADPelneren
 
     public class RibbonUI
     {
+         /// <summary>
+         /// Adds one tab with one panel holding the four buttons, whose Ids are the ones the
+         /// command handler switches on.
+         /// </summary>
          public void ShowRibbon()
         {
             try
             {
+                RibbonTab tab = new RibbonTab();
+                tab.Id = "PelneRenForAutoCAD";
+                tab.Title = "PelneRen for AutoCad";
+                RibbonPanelSource source = new RibbonPanelSource();
+                source.Title = "PelneRen";
+                RibbonPanel panel = new RibbonPanel();
+                panel.Source = source;
+                tab.Panels.Add(panel);
+                string[,] buttons = { { "ActivateModeID", "Activate" }, { "CreateComponentID", "Create" }, { "EditComponetID", "Edit" }, { "ExportId", "Export" } };
+                for (int i = 0; i < buttons.GetLength(0); i++)
+                {
+                    RibbonButton button = new RibbonButton();
+                    button.Id = buttons[i, 0];
+                    button.Text = buttons[i, 1];
+                    button.ShowText = true;
+                    button.CommandHandler = new RibbonCommandHandler();
+                    source.Items.Add(button);
+                }
+                ComponentManager.Ribbon.Tabs.Add(tab);
             }
             catch (System.Exception E)
             {
