@@ -124,8 +124,7 @@ namespace AutoCADPelneren
                         if (objEntity is Hatch)
                         {
                             PelneRenForAutoCADComponent comp = EntityManager.getDataToDump(objEntity);
-                            // Several hatches can belong to the same rack row, so a row is added
-                            // only once, matched by Name.
+                            // A row is added only once, matched by Name.
                             if (comp is PelneRenForAutoCADRackRow)
                             {
                               

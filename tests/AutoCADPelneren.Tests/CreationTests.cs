@@ -48,6 +48,53 @@ namespace AutoCADPelneren.Tests
                 Assert.Equal(new object[] { 3500.0, FlowType.UpFlow, crac.Name }, new object[] { data.CracCoolingCapacity, data.CracFlow, data.Name });
             }
         }
+
+        internal static PelneRenForAutoCADRackRow RackRow(int racks, FlowDirectionType rowDirection, string points)
+        {
+            // As RackRowEditor.Load sets the template: count, height, heat load, airflow.
+            CreateModeCommand.DuplicateCopy = racks;
+            CreateModeCommand.DuplicateFlowDirection = rowDirection;
+            Create(ComponentTypes.RackRow, ChoseSelectionMode.Drawing, new PelneRenForAutoCADRackRow(racks, 2, 500, FlowDirectionType.Negative_Y), points);
+            return (PelneRenForAutoCADRackRow)PelneRenForAutoCADDocument.Doucument.RackRowContainer.Last();
+        }
+
+        static double[] MinX(PelneRenForAutoCADRackRow row)
+        {
+            return row.Racks.Select(r => r.BoundsMin.X).ToArray();
+        }
+
+        [Fact]
+        public void RackRowStepsItsRacksAlongTheRowAndIsRedefinedByACountChange()
+        {
+            var doc = Host.NewDrawing();
+
+            var row = RackRow(3, FlowDirectionType.Positive_X, "0,0\n6,10\n\n");
+
+            Assert.Equal(new[] { 0.0, 6, 12 }, MinX(row));
+            Assert.All(row.Racks, r => Assert.Equal(new[] { 0.0, 10, 500 }, new[] { r.BoundsMin.Z, r.BoundsMax.Z, r.HeatLoad }));
+            Assert.Equal(new[] { "Rack", "Rack_1", "Rack_2" }, row.Racks.Select(r => r.Name));
+            var layer = EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName);
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var entities = layer.Select(id => id.GetAutoCADEntity(tr)).ToList();
+                // Each rack: outline, hatch and flow arrow; then the row's data hatch.
+                Assert.Equal(3, entities.OfType<MLeader>().Count());
+                Assert.Equal(3, entities.OfType<Polyline>().Count());
+                Assert.Equal(row.Name, entities.OfType<Hatch>().Last().getDataToDump().Name);
+                Assert.Equal(row.EntityID, entities.OfType<Hatch>().Last().ObjectId.OldId);
+            }
+
+            CreateModeCommand.DuplicateCopy = 2;
+            CreateModeCommand.Instance().reDefinedPreviousRackrow();
+
+            Assert.Equal(new[] { 0.0, 6 }, MinX(row));
+            // The row keeps one data hatch, which now holds the two racks.
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var rows = EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr).getDataToDump()).OfType<PelneRenForAutoCADRackRow>();
+                Assert.Equal(2, Assert.Single(rows).RackCount);
+            }
+        }
     }
 }
 #endif
