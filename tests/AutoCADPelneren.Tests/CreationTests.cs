@@ -95,6 +95,66 @@ namespace AutoCADPelneren.Tests
                 Assert.Equal(2, Assert.Single(rows).RackCount);
             }
         }
+
+        [Fact]
+        public void RoomByInternalPointTakesTheOutlineAndASecondRoomReplacesIt()
+        {
+            var doc = Host.NewDrawing();
+            Drawing.Outline(doc, 0, 0, 100, 80);
+            Drawing.Outline(doc, -50, -50, 200, 200);
+            // The room's height comes from RoomEditor's height box before it is drawn.
+            PelneRenForAutoCADRoom.Instance().BoundsMax.Y = 3;
+
+            Create(ComponentTypes.Room, ChoseSelectionMode.Selection, null, "10,10\n\n");
+
+            var room = PelneRenForAutoCADRoom.Instance();
+            Assert.Equal(new[] { 0.0, 0, 100, 80 }, new[] { room.BoundsMin.X, room.BoundsMin.Z, room.BoundsMax.X, room.BoundsMax.Z });
+            long first = room.EntityID;
+
+            Create(ComponentTypes.Room, ChoseSelectionMode.Selection, null, "150,150\n\n");
+
+            Assert.Equal(new[] { -50.0, 200 }, new[] { room.BoundsMin.X, room.BoundsMax.X });
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var hatches = EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr)).OfType<Hatch>();
+                Assert.Equal(room.EntityID, Assert.Single(hatches).ObjectId.OldId);
+                Assert.NotEqual(first, room.EntityID);
+            }
+
+            // RoomEditor's plenum boxes set the heights, then write the room back.
+            room.ReturnHeight = 0.5;
+            room.SupplyHeight = 0.6;
+            Model.EditComponentModel.updateRoom();
+
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var data = (PelneRenForAutoCADRoom)new ObjectId(new System.IntPtr(room.EntityID)).GetAutoCADEntity(tr).getDataToDump();
+                Assert.Equal(new[] { 0.5, 0.6, 3 }, new[] { data.ReturnHeight, data.SupplyHeight, data.BoundsMax.Y });
+            }
+        }
+
+        [Fact]
+        public void PduTileRowAndBlockTakeTheirTemplatesAndNamesStayUnique()
+        {
+            var doc = Host.NewDrawing();
+            Drawing.Outline(doc, 0, 0, 10, 10);
+            var pdu = new PelneRenForAutoCADPDU { HeatLoad = 800 };
+            pdu.BoundsMax.Y = 1.5;
+            var block = new PelneRenForAutoCADRectangularBlock();
+            block.BoundsMax.Y = 0.4;
+
+            Create(ComponentTypes.PDU, ChoseSelectionMode.Drawing, pdu, "0,0\n1,1\n2,2\n3,3\n\n");
+            Create(ComponentTypes.TileRow, ChoseSelectionMode.Selection, new PelneRenForAutoCADTileRow { PercentOpenArea = 25 }, "5,5\n\n");
+            Create(ComponentTypes.Block, ChoseSelectionMode.Drawing, block, "4,4\n6,6\n\n");
+
+            var document = PelneRenForAutoCADDocument.Doucument;
+            Assert.Equal(new[] { "PDU", "PDU_1" }, document.PDUContainer.Select(c => c.Name));
+            Assert.All(document.PDUContainer.Cast<PelneRenForAutoCADPDU>(), p => Assert.Equal(new[] { 800, 1.5 }, new[] { p.HeatLoad, p.BoundsMax.Y }));
+            var tile = (PelneRenForAutoCADTileRow)Assert.Single(document.TileRowContainer);
+            Assert.Equal(new[] { 25.0, 10 }, new[] { tile.PercentOpenArea, tile.BoundsMax.X });
+            Assert.Equal(0.4, Assert.Single(document.RectangularBlockContainer).BoundsMax.Y);
+            Assert.Empty(document.CracContainer);
+        }
     }
 }
 #endif

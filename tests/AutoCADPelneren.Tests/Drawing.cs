@@ -11,19 +11,40 @@ namespace AutoCADPelneren.Tests
     /// </summary>
     static class Drawing
     {
+        /// <summary>
+        /// A closed rectangle in model space, on the layer given (the user's own outline is on "0").
+        /// </summary>
+        public static Polyline Outline(Transaction tr, Document doc, double x1, double y1, double x2, double y2, string layer = "0")
+        {
+            var blocks = (BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead);
+            var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+            var outline = new Polyline(4) { Layer = layer, Closed = true };
+            outline.AddVertexAt(0, new Point2d(x1, y1), 0, 0, 0);
+            outline.AddVertexAt(1, new Point2d(x1, y2), 0, 0, 0);
+            outline.AddVertexAt(2, new Point2d(x2, y2), 0, 0, 0);
+            outline.AddVertexAt(3, new Point2d(x2, y1), 0, 0, 0);
+            model.AppendEntity(outline);
+            tr.AddNewlyCreatedDBObject(outline, true);
+            return outline;
+        }
+
+        public static Polyline Outline(Document doc, double x1, double y1, double x2, double y2)
+        {
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                Polyline outline = Outline(tr, doc, x1, y1, x2, y2);
+                tr.Commit();
+                return outline;
+            }
+        }
+
         public static Hatch Add(Document doc, PelneRenForAutoCADComponent comp, double x1, double y1, double x2, double y2)
         {
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
                 var blocks = (BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead);
                 var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-                var outline = new Polyline(4) { Layer = CreateModeCommand.layerName, Closed = true };
-                outline.AddVertexAt(0, new Point2d(x1, y1), 0, 0, 0);
-                outline.AddVertexAt(1, new Point2d(x1, y2), 0, 0, 0);
-                outline.AddVertexAt(2, new Point2d(x2, y2), 0, 0, 0);
-                outline.AddVertexAt(3, new Point2d(x2, y1), 0, 0, 0);
-                model.AppendEntity(outline);
-                tr.AddNewlyCreatedDBObject(outline, true);
+                Polyline outline = Outline(tr, doc, x1, y1, x2, y2, CreateModeCommand.layerName);
                 var hatch = new Hatch { Layer = CreateModeCommand.layerName, Color = CreateModeCommand.ChoseColorForTypes(ComponentTypes.Component) };
                 model.AppendEntity(hatch);
                 tr.AddNewlyCreatedDBObject(hatch, true);

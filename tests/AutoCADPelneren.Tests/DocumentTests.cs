@@ -1,0 +1,108 @@
+#if NETFRAMEWORK
+using System;
+using System.Linq;
+using AutoCADPelneren.Comms;
+using AutoCADPelneren.Utility;
+using Autodesk.AutoCAD.DatabaseServices;
+using Xunit;
+
+namespace AutoCADPelneren.Tests
+{
+    /// <summary>
+    /// The document model against the drawing: reading it back, and erasing from a list or from
+    /// the drawing.
+    /// </summary>
+    public class DocumentTests
+    {
+        static PelneRenForAutoCADCRAC Crac(string points)
+        {
+            var template = new PelneRenForAutoCADCRAC { CracCoolingCapacity = 4200 };
+            template.BoundsMax.Y = 2;
+            CreationTests.Create(ComponentTypes.CRAC, ChoseSelectionMode.Drawing, template, points);
+            return (PelneRenForAutoCADCRAC)PelneRenForAutoCADDocument.Doucument.CracContainer.Last();
+        }
+
+        static Entity[] Layer(Transaction tr)
+        {
+            return EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr)).ToArray();
+        }
+
+        [Fact]
+        public void IntializedReadsTheDrawingBackWithRacksFromTheirOwnHatches()
+        {
+            var doc = Host.NewDrawing();
+            Crac("0,0\n2,1\n\n");
+            var row = CreationTests.RackRow(3, FlowDirectionType.Positive_Y, "10,0\n16,4\n\n");
+            // A rack's own hatch holds a heat load its row's copy does not.
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var rack = new PelneRenForAutoCADRack(row.Racks[1]) { Name = row.Racks[1].Name };
+                rack.BoundsMin = row.Racks[1].BoundsMin;
+                rack.HeatLoad = 900;
+                new ObjectId(new IntPtr(row.Racks[1].EntityID)).GetAutoCADEntity(tr).DumpObjectIntoEnity(rack);
+                tr.Commit();
+            }
+
+            PelneRenForAutoCADDocument.Doucument.SetDocumentNull();
+            PelneRenForAutoCADDocument.Intialized(doc);
+
+            var document = PelneRenForAutoCADDocument.Doucument;
+            var crac = (PelneRenForAutoCADCRAC)Assert.Single(document.CracContainer);
+            Assert.Equal(new object[] { "CRAC", 4200.0, 2.0 }, new object[] { crac.Name, crac.CracCoolingCapacity, crac.BoundsMax.Y });
+            var loaded = (PelneRenForAutoCADRackRow)Assert.Single(document.RackRowContainer);
+            Assert.Equal(row.EntityID, loaded.EntityID);
+            Assert.Equal(new[] { "Rack", "Rack_1", "Rack_2" }, loaded.Racks.Select(r => r.Name));
+            Assert.Equal(new[] { 0.0, 4, 8 }, loaded.Racks.Select(r => r.BoundsMin.Z));
+            Assert.Equal(new[] { 500.0, 900, 500 }, loaded.Racks.Select(r => r.HeatLoad));
+        }
+
+        [Fact]
+        public void ErasingARackRowFromItsListTakesItsRacksAndArrows()
+        {
+            var doc = Host.NewDrawing();
+            var crac = Crac("20,0\n22,1\n\n");
+            var row = CreationTests.RackRow(2, FlowDirectionType.Negative_X, "0,0\n6,10\n\n");
+
+            // As RackRowEditor's Erase does for a rack row: each of its racks in turn.
+            foreach (var rack in row.Racks.ToList())
+            {
+                EntityManager.RemoveEntity(rack.EntityID.ToString());
+                PelneRenForAutoCADDocument.Doucument.RemovedAttachedComponentWith(rack);
+                PelneRenForAutoCADDocument.Doucument.RemoveFromDocument(rack);
+            }
+
+            Assert.Empty(PelneRenForAutoCADDocument.Doucument.RackRowContainer);
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var left = Layer(tr);
+                Assert.Empty(left.OfType<MLeader>());
+                Assert.DoesNotContain(left.OfType<Hatch>(), h => h.getDataToDump() is PelneRenForAutoCADRack);
+                Assert.Single(left.OfType<Polyline>());
+                Assert.Contains(left, e => e.ObjectId.OldId == crac.EntityID);
+            }
+        }
+
+        [Fact]
+        public void ErasingAHatchInTheDrawingRemovesItsComponentAndOutline()
+        {
+            var doc = Host.NewDrawing();
+            var crac = Crac("0,0\n2,1\n\n");
+            var kept = Crac("5,5\n7,6\n\n");
+
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                new ObjectId(new IntPtr(crac.EntityID)).GetAutoCADEntity(tr).Erase();
+                tr.Commit();
+            }
+
+            Assert.Equal(kept, Assert.Single(PelneRenForAutoCADDocument.Doucument.CracContainer));
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var left = Layer(tr);
+                Assert.Equal(new[] { kept.EntityID }, left.OfType<Hatch>().Select(h => h.ObjectId.OldId));
+                Assert.Single(left.OfType<Polyline>());
+            }
+        }
+    }
+}
+#endif
