@@ -13,11 +13,6 @@ namespace AutoCADPelneren.Tests
     /// </summary>
     public class CreationTests
     {
-        static CreationTests()
-        {
-            CreateModeCommand.ObjectCreated += comp => { };
-        }
-
         internal static void Create(ComponentTypes type, ChoseSelectionMode mode, PelneRenForAutoCADComponent template, string points)
         {
             CreateModeCommand.DuplicateTheComponentValues = template;

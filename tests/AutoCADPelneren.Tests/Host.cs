@@ -17,6 +17,12 @@ namespace AutoCADPelneren.Tests
     {
         static int s_Drawings;
 
+        static Host()
+        {
+            // The editors subscribe to ObjectCreated; creation needs a subscriber.
+            CreateModeCommand.ObjectCreated += comp => { };
+        }
+
         public static Document NewDrawing(UnitsValue units = UnitsValue.Millimeters)
         {
             Document doc = Application.DocumentManager.Add("Test" + (++s_Drawings) + ".dwg");

@@ -43,6 +43,23 @@ namespace AutoCADPelneren.Tests
             Click(activate);
             Assert.False(hatch.Visible);
         }
+
+        [Fact]
+        public void CreateButtonRunsTheCreationLoopForTheChosenComponent()
+        {
+            Host.NewDrawing();
+            var template = new PelneRenForAutoCADPDU { HeatLoad = 300 };
+            template.BoundsMax.Y = 1;
+            CreateModeCommand.DuplicateTheComponentValues = template;
+            CreateModeCommand.Instance().ComponentCreated = ComponentTypes.PDU;
+            CreateModeCommand.Instance().ChoseCreationMode = ChoseSelectionMode.Drawing;
+            Host.Input("0,0\n3,2\n\n");
+
+            Click(Load("CreateComponentID"));
+
+            var pdu = (PelneRenForAutoCADPDU)Assert.Single(PelneRenForAutoCADDocument.Doucument.PDUContainer);
+            Assert.Equal(new[] { 300.0, 3, 2 }, new[] { pdu.HeatLoad, pdu.BoundsMax.X, pdu.BoundsMax.Z });
+        }
     }
 }
 #endif
