@@ -150,6 +150,33 @@ namespace AutoCADPelneren.Tests
             Assert.Equal(0.4, Assert.Single(document.RectangularBlockContainer).BoundsMax.Y);
             Assert.Empty(document.CracContainer);
         }
+
+        [Theory]
+        [InlineData(FlowDirectionType.Negative_X, new[] { 10.0, 4, -2 }, new[] { 0.0, 0, 0 })]
+        [InlineData(FlowDirectionType.Negative_Y, new[] { 10.0, 10, 10 }, new[] { 0.0, -5, -10 })]
+        public void RackRowStepsTheOtherWays(FlowDirectionType rowDirection, double[] minX, double[] minZ)
+        {
+            Host.NewDrawing();
+
+            var row = RackRow(3, rowDirection, "10,0\n16,5\n\n");
+
+            Assert.Equal(minX, MinX(row));
+            Assert.Equal(minZ, row.Racks.Select(r => r.BoundsMin.Z));
+        }
+
+        [Fact]
+        public void CancelAfterTheFirstCornerLeavesNothingAndEndsTheMode()
+        {
+            var doc = Host.NewDrawing();
+            var template = new PelneRenForAutoCADCRAC();
+            template.BoundsMax.Y = 2;
+
+            Create(ComponentTypes.CRAC, ChoseSelectionMode.Drawing, template, "10,20\n\n");
+
+            Assert.Empty(PelneRenForAutoCADDocument.Doucument.CracContainer);
+            Assert.Equal(0, EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Count);
+            Assert.Equal(ChoseSelectionMode.None, CreateModeCommand.Instance().ChoseCreationMode);
+        }
     }
 }
 #endif

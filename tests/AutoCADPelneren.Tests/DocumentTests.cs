@@ -57,6 +57,31 @@ namespace AutoCADPelneren.Tests
         }
 
         [Fact]
+        public void IntializedGivesAHatchThatMovedItsNewIdAndRelinksItsOutline()
+        {
+            var doc = Host.NewDrawing();
+            var crac = new PelneRenForAutoCADCRAC();
+            var hatch = Drawing.Add(doc, crac, 0, 0, 1, 1);
+            // The data as an earlier session wrote it, under the hatch's id of then.
+            crac.EntityID = 77;
+            hatch.XData = new ResultBuffer(new TypedValue(1001, "PelneRenForAutoCAD"), new TypedValue(1000, Newtonsoft.Json.JsonConvert.SerializeObject(crac)));
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                Layer(tr).OfType<Polyline>().Single().DumpObjectIntoEnity("77");
+                tr.Commit();
+            }
+
+            PelneRenForAutoCADDocument.Doucument.SetDocumentNull();
+            PelneRenForAutoCADDocument.Intialized(doc);
+
+            var loaded = Assert.Single(PelneRenForAutoCADDocument.Doucument.CracContainer);
+            Assert.Equal(hatch.ObjectId.OldId, loaded.EntityID);
+            PelneRenForAutoCADDocument.Doucument.RemovedAttachedComponentWith(loaded);
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+                Assert.Empty(Layer(tr).OfType<Polyline>());
+        }
+
+        [Fact]
         public void ErasingARackRowFromItsListTakesItsRacksAndArrows()
         {
             var doc = Host.NewDrawing();

@@ -61,15 +61,18 @@ namespace AutoCADPelneren.Tests
             var doc = Host.NewDrawing();
             var crac = Make(ComponentTypes.CRAC, new PelneRenForAutoCADCRAC(), "0,0\n1,1\n\n");
             var pdu = Make(ComponentTypes.PDU, new PelneRenForAutoCADPDU(), "4,4\n5,5\n\n");
+            CreationTests.RackRow(2, FlowDirectionType.Positive_X, "10,0\n16,10\n\n");
 
             HideComponent.HideComponentOfType(ComponentTypes.CRAC);
+            HideComponent.HideComponentOfType(ComponentTypes.RackRow);
 
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
                 Assert.False(HatchOf(tr, crac).Visible);
                 Assert.True(HatchOf(tr, pdu).Visible);
                 var outlines = EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr)).OfType<Polyline>();
-                Assert.Equal(new[] { false, true }, outlines.Select(p => p.Visible));
+                Assert.Equal(new[] { false, true, false, false }, outlines.Select(p => p.Visible));
+                Assert.All(EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr)).OfType<MLeader>(), arrow => Assert.False(arrow.Visible));
             }
             Assert.False(HideComponent.ComponetVisible(ComponentTypes.CRAC));
             Assert.True(HideComponent.ComponetVisible(ComponentTypes.PDU));
