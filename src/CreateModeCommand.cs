@@ -1139,7 +1139,11 @@ namespace AutoCADPelneren
                         // The row gets an empty, loopless hatch only to carry its data. It is
                         // created while ComponentCreated is RackRow, so it gets the rack-row
                         // colour and the erase handler. A redefined row keeps the hatch it has.
-                        Hatch acHatch = LastGenerateRackRow.EntityID != 0 ? AutoCADPojo.GetAutoCADEntity(new ObjectId(new IntPtr(LastGenerateRackRow.EntityID)), acTrans) as Hatch : CreateHatch(acObjIdColl, acTrans , false , true);
+                        Hatch acHatch;
+                        if (LastGenerateRackRow.EntityID != 0)
+                            acHatch = AutoCADPojo.GetAutoCADEntity(new ObjectId(new IntPtr(LastGenerateRackRow.EntityID)), acTrans) as Hatch;
+                        else
+                            acHatch = CreateHatch(acObjIdColl, acTrans , false , true);
                         EntityManager.DumpObjectIntoEnity(acHatch, LastGenerateRackRow);
                         acTrans.Commit();
                         acTrans.Dispose();
