@@ -4,16 +4,14 @@ namespace Autodesk.AutoCAD.Colors
 {
     public sealed class Color
     {
+        private readonly byte m_Red, m_Green, m_Blue;
+
         private Color(byte red, byte green, byte blue)
         {
-            Red = red;
-            Green = green;
-            Blue = blue;
+            m_Red = red;
+            m_Green = green;
+            m_Blue = blue;
         }
-
-        public byte Red { get; private set; }
-        public byte Green { get; private set; }
-        public byte Blue { get; private set; }
 
         public static Color FromRgb(byte red, byte green, byte blue)
         {
@@ -28,12 +26,12 @@ namespace Autodesk.AutoCAD.Colors
         public override bool Equals(object obj)
         {
             Color other = obj as Color;
-            return other != null && other.Red == Red && other.Green == Green && other.Blue == Blue;
+            return !ReferenceEquals(other, null) && other.m_Red == m_Red && other.m_Green == m_Green && other.m_Blue == m_Blue;
         }
 
         public override int GetHashCode()
         {
-            return (Red << 16) | (Green << 8) | Blue;
+            return (m_Red << 16) | (m_Green << 8) | m_Blue;
         }
 
         public static bool operator ==(Color left, Color right)
@@ -49,11 +47,11 @@ namespace Autodesk.AutoCAD.Colors
 
     public struct Transparency
     {
-        public Transparency(byte alpha) : this()
-        {
-            Alpha = alpha;
-        }
+        private readonly byte m_Alpha;
 
-        public byte Alpha { get; private set; }
+        public Transparency(byte alpha)
+        {
+            m_Alpha = alpha;
+        }
     }
 }

@@ -129,7 +129,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public int Count { get { return m_Objects.Count; } }
 
-        public void Add(DBObject obj)
+        internal void Add(DBObject obj)
         {
             m_Objects.Add(obj);
         }
@@ -225,14 +225,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class ObjectErasedEventArgs : EventArgs
     {
-        public ObjectErasedEventArgs(DBObject dbObject, bool erased)
-        {
-            DBObject = dbObject;
-            Erased = erased;
-        }
-
-        public DBObject DBObject { get; private set; }
-        public bool Erased { get; private set; }
     }
 
     public class Database
@@ -436,7 +428,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 return;
             IsErased = erasing;
             if (erasing && Erased != null)
-                Erased(this, new ObjectErasedEventArgs(this, true));
+                Erased(this, new ObjectErasedEventArgs());
         }
 
         public void UpgradeOpen()
@@ -467,10 +459,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Polyline : Entity
     {
         private readonly List<Point2d> m_Vertices = new List<Point2d>();
-
-        public Polyline()
-        {
-        }
 
         public Polyline(int vertices)
         {
@@ -520,7 +508,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal Polyline Copy()
         {
-            Polyline copy = new Polyline();
+            Polyline copy = new Polyline(m_Vertices.Count);
             copy.m_Vertices.AddRange(m_Vertices);
             copy.Closed = true;
             copy.Normal = Normal;
@@ -548,13 +536,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private readonly List<ObjectId> m_Loop = new List<ObjectId>();
 
-        public string PatternName { get; private set; }
         public bool Associative { get; set; }
         public Color BackgroundColor { get; set; }
 
+        /// <summary>
+        /// Every hatch here is a plain fill: nothing is drawn, so the pattern is not kept.
+        /// </summary>
         public void SetHatchPattern(HatchPatternType type, string name)
         {
-            PatternName = name;
         }
 
         public void AppendLoop(HatchLoopTypes type, ObjectIdCollection ids)

@@ -14,7 +14,7 @@ namespace Autodesk.AutoCAD.Runtime
     public enum CommandFlags
     {
         Modal = 0,
-        UsePickSet = 2
+        UsePickSet = 1
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
@@ -27,16 +27,13 @@ namespace Autodesk.AutoCAD.Runtime
 
         public CommandMethodAttribute(string groupName, string globalName, string localizedNameId, CommandFlags flags)
         {
-            GroupName = groupName;
             GlobalName = globalName;
-            LocalizedNameId = localizedNameId;
-            Flags = flags;
         }
 
-        public string GroupName { get; private set; }
+        /// <summary>
+        /// The name the command is typed under.
+        /// </summary>
         public string GlobalName { get; private set; }
-        public string LocalizedNameId { get; private set; }
-        public CommandFlags Flags { get; private set; }
     }
 
     public class Exception : System.Exception

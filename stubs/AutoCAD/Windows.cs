@@ -9,8 +9,8 @@ namespace Autodesk.AutoCAD.Windows
 {
     public enum DockSides
     {
-        None = 0,
-        Left = 0x1000
+        None,
+        Left
     }
 
     public class PaletteSet
@@ -19,13 +19,10 @@ namespace Autodesk.AutoCAD.Windows
 
         public PaletteSet(string name, Guid id)
         {
-            Name = name;
         }
 
-        public string Name { get; private set; }
         public bool KeepFocus { get; set; }
         public bool Visible { get; set; }
-        public System.Drawing.Size Size { get; private set; }
         public DockSides Dock { get; set; }
         public int Count { get { return m_Palettes.Count; } }
 
@@ -39,9 +36,11 @@ namespace Autodesk.AutoCAD.Windows
             m_Palettes.RemoveAt(index);
         }
 
+        /// <summary>
+        /// Nothing is drawn here, so the size is not kept.
+        /// </summary>
         public void SetSize(System.Drawing.Size size)
         {
-            Size = size;
         }
 
         public void Close()
