@@ -68,10 +68,9 @@ namespace AutoCADPelneren.Tests
             Assert.Equal(new[] { 0.0, 6, 12 }, MinX(row));
             Assert.All(row.Racks, r => Assert.Equal(new[] { 0.0, 10, 500 }, new[] { r.BoundsMin.Z, r.BoundsMax.Z, r.HeatLoad }));
             Assert.Equal(new[] { "Rack", "Rack_1", "Rack_2" }, row.Racks.Select(r => r.Name));
-            var layer = EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName);
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                var entities = layer.Select(id => id.GetAutoCADEntity(tr)).ToList();
+                var entities = Drawing.Layer(tr);
                 // Each rack: outline, hatch and flow arrow; then the row's data hatch.
                 Assert.Equal(3, entities.OfType<MLeader>().Count());
                 Assert.Equal(3, entities.OfType<Polyline>().Count());
@@ -86,7 +85,7 @@ namespace AutoCADPelneren.Tests
             // The row keeps one data hatch, which now holds the two racks.
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                var rows = EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr).getDataToDump()).OfType<PelneRenForAutoCADRackRow>();
+                var rows = Drawing.Layer(tr).Select(e => e.getDataToDump()).OfType<PelneRenForAutoCADRackRow>();
                 Assert.Equal(2, Assert.Single(rows).RackCount);
             }
         }
@@ -111,7 +110,7 @@ namespace AutoCADPelneren.Tests
             Assert.Equal(new[] { -50.0, 200 }, new[] { room.BoundsMin.X, room.BoundsMax.X });
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                var hatches = EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr)).OfType<Hatch>();
+                var hatches = Drawing.Layer(tr).OfType<Hatch>();
                 Assert.Equal(room.EntityID, Assert.Single(hatches).ObjectId.OldId);
                 Assert.NotEqual(first, room.EntityID);
             }

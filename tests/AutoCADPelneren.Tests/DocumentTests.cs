@@ -22,11 +22,6 @@ namespace AutoCADPelneren.Tests
             return (PelneRenForAutoCADCRAC)PelneRenForAutoCADDocument.Doucument.CracContainer.Last();
         }
 
-        static Entity[] Layer(Transaction tr)
-        {
-            return EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr)).ToArray();
-        }
-
         [Fact]
         public void IntializedReadsTheDrawingBackWithRacksFromTheirOwnHatches()
         {
@@ -67,7 +62,7 @@ namespace AutoCADPelneren.Tests
             hatch.XData = new ResultBuffer(new TypedValue(1001, "PelneRenForAutoCAD"), new TypedValue(1000, Newtonsoft.Json.JsonConvert.SerializeObject(crac)));
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                Layer(tr).OfType<Polyline>().Single().DumpObjectIntoEnity("77");
+                Drawing.Layer(tr).OfType<Polyline>().Single().DumpObjectIntoEnity("77");
                 tr.Commit();
             }
 
@@ -78,7 +73,7 @@ namespace AutoCADPelneren.Tests
             Assert.Equal(hatch.ObjectId.OldId, loaded.EntityID);
             PelneRenForAutoCADDocument.Doucument.RemovedAttachedComponentWith(loaded);
             using (var tr = doc.Database.TransactionManager.StartTransaction())
-                Assert.Empty(Layer(tr).OfType<Polyline>());
+                Assert.Empty(Drawing.Layer(tr).OfType<Polyline>());
         }
 
         [Fact]
@@ -99,7 +94,7 @@ namespace AutoCADPelneren.Tests
             Assert.Empty(PelneRenForAutoCADDocument.Doucument.RackRowContainer);
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                var left = Layer(tr);
+                var left = Drawing.Layer(tr);
                 Assert.Empty(left.OfType<MLeader>());
                 Assert.DoesNotContain(left.OfType<Hatch>(), h => h.getDataToDump() is PelneRenForAutoCADRack);
                 Assert.Single(left.OfType<Polyline>());
@@ -123,7 +118,7 @@ namespace AutoCADPelneren.Tests
             Assert.Equal(kept, Assert.Single(PelneRenForAutoCADDocument.Doucument.CracContainer));
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                var left = Layer(tr);
+                var left = Drawing.Layer(tr);
                 Assert.Equal(new[] { kept.EntityID }, left.OfType<Hatch>().Select(h => h.ObjectId.OldId));
                 Assert.Single(left.OfType<Polyline>());
             }

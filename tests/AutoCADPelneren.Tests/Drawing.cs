@@ -1,4 +1,6 @@
+using System.Linq;
 using AutoCADPelneren.Comms;
+using AutoCADPelneren.Utility;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -11,6 +13,14 @@ namespace AutoCADPelneren.Tests
     /// </summary>
     static class Drawing
     {
+        /// <summary>
+        /// The entities on the plug-in's layer, as EntityManager finds them.
+        /// </summary>
+        public static Entity[] Layer(Transaction tr)
+        {
+            return EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr)).ToArray();
+        }
+
         /// <summary>
         /// A closed rectangle in model space, on the layer given (the user's own outline is on "0").
         /// </summary>

@@ -70,9 +70,9 @@ namespace AutoCADPelneren.Tests
             {
                 Assert.False(HatchOf(tr, crac).Visible);
                 Assert.True(HatchOf(tr, pdu).Visible);
-                var outlines = EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr)).OfType<Polyline>();
+                var outlines = Drawing.Layer(tr).OfType<Polyline>();
                 Assert.Equal(new[] { false, true, false, false }, outlines.Select(p => p.Visible));
-                Assert.All(EntityManager.GetEntitiesOnLayer(CreateModeCommand.layerName).Select(id => id.GetAutoCADEntity(tr)).OfType<MLeader>(), arrow => Assert.False(arrow.Visible));
+                Assert.All(Drawing.Layer(tr).OfType<MLeader>(), arrow => Assert.False(arrow.Visible));
             }
             Assert.False(HideComponent.ComponetVisible(ComponentTypes.CRAC));
             Assert.True(HideComponent.ComponetVisible(ComponentTypes.PDU));
