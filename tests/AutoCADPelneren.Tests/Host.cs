@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using AutoCADPelneren.Comms;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -21,6 +22,17 @@ namespace AutoCADPelneren.Tests
         {
             // The editors subscribe to ObjectCreated; creation needs a subscriber.
             CreateModeCommand.ObjectCreated += comp => { };
+#if NETFRAMEWORK
+            // The user's first step is the wizard command; Mono, which has no WPF, fails it, and
+            // from then on a method naming Wizard fails only at its Wizard call.
+            try
+            {
+                typeof(MyCommands).GetMethod("PlayWizard", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            }
+            catch (Exception)
+            {
+            }
+#endif
         }
 
         public static Document NewDrawing(UnitsValue units = UnitsValue.Millimeters)
