@@ -150,9 +150,10 @@ namespace AutoCADPelneren.Comms
       }
 
       /// <summary>
-      /// Racks are kept inside their rack rows, not in a list of their own. Removing the last rack
-      /// also removes its row. Removing a rack returns false even when it succeeds, and the rack
-      /// branch is the only one that erases the rack's drawn entities.
+      /// Racks are kept inside their rack rows, not in a list of their own. Removing a rack
+      /// rewrites its row's data hatch; removing the last rack also removes the row and erases
+      /// that hatch. Removing a rack returns false even when it succeeds, and the rack branch is
+      /// the only one that erases the rack's drawn entities.
       /// </summary>
       public bool RemoveFromDocument(PelneRenForAutoCADComponent component)
       {
@@ -172,7 +173,18 @@ namespace AutoCADPelneren.Comms
                   if (RackRow.Racks.Remove(rack))
                   {
                      if (RackRow.RackCount == 0)
+                     {
                         RackRowContainer.Remove(RackRow);
+                        EntityManager.RemoveEntity(RackRow.EntityID.ToString());
+                     }
+                     else
+                     {
+                        using (Transaction tr = Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
+                        {
+                           EntityManager.DumpObjectIntoEnity(AutoCADPojo.GetAutoCADEntity(RackRow.EntityID.ToString(), tr), RackRow);
+                           tr.Commit();
+                        }
+                     }
                      break;
                   }
                }

@@ -89,6 +89,9 @@ namespace AutoCADPelneren.Tests
                 EntityManager.RemoveEntity(rack.EntityID.ToString());
                 PelneRenForAutoCADDocument.Doucument.RemovedAttachedComponentWith(rack);
                 PelneRenForAutoCADDocument.Doucument.RemoveFromDocument(rack);
+                // The row's data hatch lists the racks left, and goes with the last.
+                using (var tr = doc.Database.TransactionManager.StartTransaction())
+                    Assert.Equal(row.Racks.Select(r => r.EntityID), Drawing.Layer(tr).Select(e => e.getDataToDump()).OfType<PelneRenForAutoCADRackRow>().SelectMany(r => r.Racks).Select(r => r.EntityID));
             }
 
             Assert.Empty(PelneRenForAutoCADDocument.Doucument.RackRowContainer);
@@ -96,9 +99,8 @@ namespace AutoCADPelneren.Tests
             {
                 var left = Drawing.Layer(tr);
                 Assert.Empty(left.OfType<MLeader>());
-                Assert.DoesNotContain(left.OfType<Hatch>(), h => h.getDataToDump() is PelneRenForAutoCADRack);
+                Assert.Equal(new[] { crac.EntityID }, left.OfType<Hatch>().Select(h => h.ObjectId.OldId));
                 Assert.Single(left.OfType<Polyline>());
-                Assert.Contains(left, e => e.ObjectId.OldId == crac.EntityID);
             }
         }
 
