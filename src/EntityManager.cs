@@ -31,6 +31,11 @@ namespace AutoCADPelneren {
                             // Type, then again as the concrete subtype chosen from that Type.
                             var comp = JsonConvert.DeserializeObject<PelneRenForAutoCADComponent>(item.Value.ToString());
                             result = SelectObjectAndDump(item, comp.Type);
+                            // The Name setter's unique-name rule ran before EntityID was read, so
+                            // it took the component's own entry in its list for a clash. The
+                            // component read back keeps the name it was written with.
+                            if (result != null)
+                                ((PelneRenForAutoCADComm)result).Name = comp.Name;
                         }
                     }
                     rb.Dispose();

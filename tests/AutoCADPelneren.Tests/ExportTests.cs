@@ -81,16 +81,22 @@ namespace AutoCADPelneren.Tests
             Drawing.Add(doc, room, 0, 0, 10000, 8000);
             var crac = new PelneRenForAutoCADCRAC { CracCoolingCapacity = 3500 };
             crac.BoundsMax.Y = 2000;
+            crac.AddtoDocument();
             Drawing.Add(doc, crac, 1000, 2000, 3000, 2500);
             var row = new PelneRenForAutoCADRackRow(2, 2000);
             Drawing.Add(doc, row.Racks[0], 5000, 0, 6000, 1000);
             Drawing.Add(doc, row.Racks[1], 6000, 0, 7000, 1000);
             Drawing.Add(doc, row, 5000, 0, 7000, 1000);
             Drawing.Add(doc, row, 5000, 0, 7000, 1000);
+            // A second CRAC, named CRAC_1 by the list as Intialized fills it.
+            var second = new PelneRenForAutoCADCRAC();
+            second.AddtoDocument();
+            Drawing.Add(doc, second, 8000, 0, 9000, 1000);
 
             XElement[] items = Export(doc);
 
-            Assert.Equal(new[] { "StringValueBase", "Room", "CRAC", "RackRow" }, items.Select(e => e.Name.LocalName));
+            Assert.Equal(new[] { "StringValueBase", "Room", "CRAC", "RackRow", "CRAC" }, items.Select(e => e.Name.LocalName));
+            Assert.Equal(new[] { "CRAC", "CRAC_1" }, new[] { (string)items[2].Element("Name"), (string)items[4].Element("Name") });
             Assert.Equal("Millimeters", (string)items[0].Element("Value"));
             Assert.Equal(new[] { 3.0, 0.5 }, new[] { (double)items[1].Element("BoundsMax").Element("Y"), (double)items[1].Element("ReturnHeight") });
             Assert.Equal(new[] { 5.0, 6 }, items[3].Element("Racks").Elements().Select(r => (double)r.Element("BoundsMin").Element("X")));
