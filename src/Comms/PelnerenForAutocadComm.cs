@@ -189,12 +189,12 @@ namespace AutoCADPelneren.Comms
 
 
       /// <summary>
-      /// A rack returns the rack-row list, so rack names are checked against row names there. A
-      /// rack row or a room returns null.
+      /// A rack row returns the rack-row list. A rack (named within its row by AddtoDocument) or a
+      /// room returns null.
       /// </summary>
       private List<PelneRenForAutoCADComponent> GetRequiredContainer()
       {
-         if (this is PelneRenForAutoCADRack)
+         if (this is PelneRenForAutoCADRackRow)
          {
             return PelneRenForAutoCADDocument.Doucument.RackRowContainer;
          }

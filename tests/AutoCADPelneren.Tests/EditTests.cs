@@ -70,9 +70,12 @@ namespace AutoCADPelneren.Tests
             DataTable racks = Wizard.CreateTable(ComponentTypes.RackRow);
             racks.AcceptChanges();
             racks.DefaultView[2]["Load (W)"] = 750;
+            // A rack may take its row's name: racks are named within their row.
+            racks.DefaultView[2]["Name"] = row.Name;
             EditComponentModel.updateComponent(racks.DefaultView[2], Stage.RackRow);
 
             Assert.Equal(new[] { 300.0, 750 }, Data<PelneRenForAutoCADRackRow>(doc, row.EntityID).Racks.Select(r => r.HeatLoad));
+            Assert.Equal(row.Name, row.Racks[1].Name);
             Assert.Equal(750, Data<PelneRenForAutoCADRack>(doc, row.Racks[1].EntityID).HeatLoad);
         }
     }
