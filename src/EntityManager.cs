@@ -149,7 +149,7 @@ namespace AutoCADPelneren {
                 // The entity's old id is stored in the JSON before serialising so it travels with
                 // the data.
                 comp.EntityID = entity.Id.OldId;
-                doc.LockDocument();
+                using (doc.LockDocument())
                 using (Transaction acTrans = db.TransactionManager.StartTransaction()) {
                     // For a polyline the data is written onto its linked hatch rather than the
                     // outline itself.
@@ -235,8 +235,7 @@ namespace AutoCADPelneren {
                 ObjectId id = new ObjectId(new System.IntPtr(Convert.ToInt64(entityId)));
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
-                doc.LockDocument();
-
+                using (doc.LockDocument())
                 using (Transaction acTrans = db.TransactionManager.StartTransaction()) {
                     var en = AutoCADPojo.GetAutoCADEntity(id,acTrans);
                     // A polyline is erased together with the hatch whose id is stored first in its

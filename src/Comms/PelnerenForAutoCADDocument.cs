@@ -253,10 +253,9 @@ namespace AutoCADPelneren.Comms
          ObjectIdCollection layerObjID = AutoCADPelneren.Model.HideComponent.GetEntitiesOnLayer("PelneRenForAutoCAD");
          Document acDoc = Application.DocumentManager.MdiActiveDocument;
          Database acDb = acDoc.Database;
-         // The drawing has to be locked before changing entities from a modeless UI. The returned
-         // lock is never disposed here.
-         acDoc.LockDocument();
-
+         // The drawing has to be locked before changing entities from a modeless UI; the lock is
+         // released with the transaction.
+         using (acDoc.LockDocument())
          using (Transaction tr = acDb.TransactionManager.StartTransaction())
          {
             foreach (ObjectId entityID in layerObjID)
@@ -348,12 +347,12 @@ namespace AutoCADPelneren.Comms
             ExportCollection exportCollection = new ExportCollection();
             Document acDoc = Application.DocumentManager.MdiActiveDocument;
             Database acDb = acDoc.Database;
-            acDoc.LockDocument();
 
             Dictionary<long, long> m_HatchOldNewIDLinks = new Dictionary<long, long>();
             Dictionary<long, long> m_OtherEntityNewIDLinks = new Dictionary<long, long>();
             List<Entity> entityList = new List<Entity>();
             List<PelneRenForAutoCADRack> rackList = new List<PelneRenForAutoCADRack>();
+            using (acDoc.LockDocument())
             using (Transaction tr = acDb.TransactionManager.StartTransaction())
             {
                foreach (ObjectId entityID in layerObjID)
@@ -443,8 +442,8 @@ namespace AutoCADPelneren.Comms
             ExportCollection exportCollection = new ExportCollection();
             Document acDoc = Application.DocumentManager.MdiActiveDocument;
             Database acDb = acDoc.Database;
-            acDoc.LockDocument();
 
+            using (acDoc.LockDocument())
             using (Transaction tr = acDb.TransactionManager.StartTransaction())
             {
                foreach (ObjectId entityID in layerObjID)
