@@ -367,7 +367,10 @@ namespace AutoCADPelneren.Comms
                      }
                      else if (component.EntityID != entityID.OldId)
                      {
-                        m_HatchOldNewIDLinks.Add(component.EntityID, entityID.OldId);
+                        // A copied hatch carries the same stored ID; the first hatch keeps the
+                        // links.
+                        if (!m_HatchOldNewIDLinks.ContainsKey(component.EntityID))
+                           m_HatchOldNewIDLinks.Add(component.EntityID, entityID.OldId);
                         component.EntityID = entityID.OldId;
                      }
 
@@ -407,12 +410,11 @@ namespace AutoCADPelneren.Comms
                Doucument.UpdatingRackRowRackWithNewID(m_HatchOldNewIDLinks);
 
                // Each rack is swapped into its row after the ID remap and then written back to the
-               // row entity. A row that is not found only shows a message, and the access that
-               // follows then throws.
+               // row entity. A rack whose row is not found is left out, after a message.
                foreach (PelneRenForAutoCADRack rack in rackList)
                {
                   PelneRenForAutoCADRackRow rackRow = Doucument.FindRackRowParent(rack);
-                  if (rackRow == null) System.Windows.Forms.MessageBox.Show("Issue while loading document");
+                  if (rackRow == null) { System.Windows.Forms.MessageBox.Show("Issue while loading document"); continue; }
 
                   if (rackRow.RemoveRack(rack))
                      rackRow.Racks.Add(rack);

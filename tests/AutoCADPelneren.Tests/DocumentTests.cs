@@ -65,15 +65,18 @@ namespace AutoCADPelneren.Tests
                 Drawing.Layer(tr).OfType<Polyline>().Single().DumpObjectIntoEnity("77");
                 tr.Commit();
             }
+            // A copy of that hatch carries the same data.
+            Drawing.Add(doc, new PelneRenForAutoCADCRAC(), 2, 0, 3, 1).XData = hatch.XData;
 
             PelneRenForAutoCADDocument.Doucument.SetDocumentNull();
             PelneRenForAutoCADDocument.Intialized(doc);
 
-            var loaded = Assert.Single(PelneRenForAutoCADDocument.Doucument.CracContainer);
+            var loaded = PelneRenForAutoCADDocument.Doucument.CracContainer[0];
+            Assert.Equal(2, PelneRenForAutoCADDocument.Doucument.CracContainer.Count);
             Assert.Equal(hatch.ObjectId.OldId, loaded.EntityID);
             PelneRenForAutoCADDocument.Doucument.RemovedAttachedComponentWith(loaded);
             using (var tr = doc.Database.TransactionManager.StartTransaction())
-                Assert.Empty(Drawing.Layer(tr).OfType<Polyline>());
+                Assert.Single(Drawing.Layer(tr).OfType<Polyline>());
         }
 
         [Fact]
