@@ -915,7 +915,7 @@ namespace AutoCADPelneren
                 Hatch hat = sender as Hatch;
                 if (hat != null)
                 {
-                    PelneRenForAutoCADComponent pelneren = EntityManager.getData(hat);
+                    PelneRenForAutoCADComponent pelneren = EntityManager.getDataToDump(hat);
                     // A null lookup result throws here and is caught, so the component stays in
                     // the document.
                     if (hat.ObjectId.OldId != pelneren.EntityID)

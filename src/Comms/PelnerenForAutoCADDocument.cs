@@ -152,8 +152,7 @@ namespace AutoCADPelneren.Comms
       /// <summary>
       /// Racks are kept inside their rack rows, not in a list of their own. Removing a rack
       /// rewrites its row's data hatch; removing the last rack also removes the row and erases
-      /// that hatch. Removing a rack returns false even when it succeeds, and the rack branch is
-      /// the only one that erases the rack's drawn entities.
+      /// that hatch. The rack branch is the only one that erases the rack's drawn entities.
       /// </summary>
       public bool RemoveFromDocument(PelneRenForAutoCADComponent component)
       {
@@ -185,7 +184,7 @@ namespace AutoCADPelneren.Comms
                            tr.Commit();
                         }
                      }
-                     break;
+                     return true;
                   }
                }
             }
@@ -221,12 +220,14 @@ namespace AutoCADPelneren.Comms
       }
 
       /// <summary>
-      /// Removes the component from every list without checking its type, erases its entities and
-      /// then refreshes the wizard stage.
+      /// Removes the component from every list without checking its type (a rack from its row),
+      /// erases its entities and then refreshes the wizard stage.
       /// </summary>
       public void RemoveObjectFromDocument(PelneRenForAutoCADComponent component)
       {
          RackRowContainer.Remove(component);
+
+         if (component is PelneRenForAutoCADRack) RemoveFromDocument(component);
 
          CracContainer.Remove(component);
 
