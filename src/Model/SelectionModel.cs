@@ -20,10 +20,9 @@ namespace AutoCADPelneren.Model
         // data
         private static List<Entity> m_lastSelectedEntiyies = new List<Entity>();
         /// <summary>
-        /// One colour covers the whole set: the colour the last highlighted entity had. Restoring
-        /// gives every remembered entity this colour.
+        /// The colour each remembered entity had before it was highlighted, put back on restore.
         /// </summary>
-        private static Color m_lastSelectedColor;
+        private static Dictionary<Entity, Color> m_lastSelectedColor = new Dictionary<Entity, Color>();
 
         public static void SelectObject(List<string> Ids)
         {
@@ -31,9 +30,8 @@ namespace AutoCADPelneren.Model
             {                
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
-                doc.LockDocument();
 
-
+                using (doc.LockDocument())
                 using (Transaction objTransaction = db.TransactionManager.StartTransaction())
                 {
                     // The previous highlight is undone first. Reading the colour below then gives
@@ -54,12 +52,13 @@ namespace AutoCADPelneren.Model
                                 {
                                     changableEnt = EntityManager.getHatchAttachedWith(changableEnt, objTransaction);
                                 }
-                                changableEnt.Color = m_lastSelectedColor;
+                                changableEnt.Color = m_lastSelectedColor[en];
                             }                                                   
                             
                         }
                         // A fresh list keeps a later call from restoring these entities again.
                         m_lastSelectedEntiyies = new List<Entity>();
+                        m_lastSelectedColor.Clear();
                     }
                     foreach (string Id in Ids)
                     {
@@ -69,7 +68,11 @@ namespace AutoCADPelneren.Model
                         {
                             ent = EntityManager.getHatchAttachedWith(ent, objTransaction);
                         }
-                        m_lastSelectedColor = ent.Color;
+                        // An id that finds no entity is passed over, so the restore above is still
+                        // committed.
+                        if (ent == null)
+                            continue;
+                        m_lastSelectedColor[ent] = ent.Color;
                         ent.Color = Color.FromRgb(255, 255, 153);
                         m_lastSelectedEntiyies.Add(ent);
 
@@ -97,9 +100,8 @@ namespace AutoCADPelneren.Model
             {
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
-                doc.LockDocument();
 
-
+                using (doc.LockDocument())
                 using (Transaction objTransaction = db.TransactionManager.StartTransaction())
                 {
                     if (m_lastSelectedEntiyies != null)
@@ -114,10 +116,11 @@ namespace AutoCADPelneren.Model
                                 {
                                     changableEnt = EntityManager.getHatchAttachedWith(changableEnt, objTransaction);
                                 }
-                                changableEnt.Color = m_lastSelectedColor;
+                                changableEnt.Color = m_lastSelectedColor[en];
                             }
                         }
                         m_lastSelectedEntiyies = new List<Entity>();
+                        m_lastSelectedColor.Clear();
                     }
                     db.TransactionManager.QueueForGraphicsFlush();
                     Utils.FlushGraphics();

@@ -37,18 +37,21 @@ namespace AutoCADPelneren.Tests
             var other = Make(ComponentTypes.PDU, new PelneRenForAutoCADPDU(), "4,4\n5,5\n\n");
             Color crac = CreateModeCommand.ChoseColorForTypes(ComponentTypes.CRAC);
 
-            SelectionModel.SelectObject(new List<string> { first.EntityID.ToString(), second.EntityID.ToString() });
+            SelectionModel.SelectObject(new List<string> { first.EntityID.ToString(), other.EntityID.ToString() });
 
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                Assert.All(new[] { first, second }, c => Assert.Equal(Color.FromRgb(255, 255, 153), HatchOf(tr, c).Color));
-                Assert.Equal(CreateModeCommand.ChoseColorForTypes(ComponentTypes.PDU), HatchOf(tr, other).Color);
+                Assert.All(new[] { first, other }, c => Assert.Equal(Color.FromRgb(255, 255, 153), HatchOf(tr, c).Color));
+                Assert.Equal(crac, HatchOf(tr, second).Color);
             }
 
-            // A new selection gives the last one its colour back first.
+            // A new selection gives each of the last ones its own colour back first.
             SelectionModel.SelectObject(new List<string> { second.EntityID.ToString() });
             using (var tr = doc.Database.TransactionManager.StartTransaction())
+            {
                 Assert.Equal(crac, HatchOf(tr, first).Color);
+                Assert.Equal(CreateModeCommand.ChoseColorForTypes(ComponentTypes.PDU), HatchOf(tr, other).Color);
+            }
 
             SelectionModel.RemoveAllSelection();
             using (var tr = doc.Database.TransactionManager.StartTransaction())
