@@ -47,8 +47,8 @@ namespace AutoCADPelneren.Model
         }
 
         /// <summary>
-        /// The answer comes from the first entity whose colour matches, and later entities are
-        /// never checked. If none matches, the result is false.
+        /// The answer comes from the first entity whose colour matches (with no colour, the first
+        /// entity), and later entities are never checked. If none matches, the result is false.
         /// </summary>
         private static bool visible(Color color = null)
         {
@@ -58,11 +58,10 @@ namespace AutoCADPelneren.Model
 
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
-                doc.LockDocument();
-
 
                 // The returns inside the loop leave this transaction uncommitted; this method only
                 // reads visibility.
+                using (doc.LockDocument())
                 using (Transaction objTransaction = db.TransactionManager.StartTransaction())
                 {
                     foreach (ObjectId id in allEntity)
@@ -71,10 +70,10 @@ namespace AutoCADPelneren.Model
                         
                         if (color != null)
                         {
-                            // A polyline counts through its attached hatch. It is skipped unless
-                            // that hatch exists and carries the colour, and then the hatch's
-                            // visibility is returned.
-                            if (ent is Polyline)
+                            // A polyline or multileader counts through its attached hatch. It is
+                            // skipped unless that hatch exists and carries the colour, and then the
+                            // hatch's visibility is returned.
+                            if (ent is Polyline || ent is MLeader)
                             {
                                 Entity hatch = EntityManager.getHatchAttachedWith(ent, objTransaction);
                                 if (hatch is Hatch)
@@ -98,7 +97,7 @@ namespace AutoCADPelneren.Model
                         }
                         else
                         {
-                            return false;
+                            return ent.Visible;
                         }  
                     }
                     db.TransactionManager.QueueForGraphicsFlush();
@@ -145,9 +144,8 @@ namespace AutoCADPelneren.Model
 
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
-                doc.LockDocument();
 
-
+                using (doc.LockDocument())
                 using (Transaction objTransaction = db.TransactionManager.StartTransaction())
                 {
 
@@ -259,9 +257,8 @@ namespace AutoCADPelneren.Model
 
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 var db = doc.Database;
-                doc.LockDocument();
 
-
+                using (doc.LockDocument())
                 using (Transaction objTransaction = db.TransactionManager.StartTransaction())
                 {
                     foreach (ObjectId id in allEntity)
@@ -312,8 +309,8 @@ namespace AutoCADPelneren.Model
 
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
-                doc.LockDocument();
 
+                using (doc.LockDocument())
                 using (Transaction objTransaction = db.TransactionManager.StartTransaction())
                 {
                     foreach (ObjectId id in allEntity)

@@ -66,6 +66,7 @@ namespace AutoCADPelneren.Tests
             var pdu = Make(ComponentTypes.PDU, new PelneRenForAutoCADPDU(), "4,4\n5,5\n\n");
             CreationTests.RackRow(2, FlowDirectionType.Positive_X, "10,0\n16,10\n\n");
 
+            Assert.True(HideComponent.ComponetVisible(ComponentTypes.Component));
             HideComponent.HideComponentOfType(ComponentTypes.CRAC);
             HideComponent.HideComponentOfType(ComponentTypes.RackRow);
 
