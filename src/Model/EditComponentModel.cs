@@ -61,7 +61,16 @@ namespace AutoCADPelneren.Model
             }
             catch (Exception exception)
             {
+                showNotUpdated(exception);
             }
+        }
+
+        /// <summary>
+        /// Tells the user that an edit was not written to the drawing.
+        /// </summary>
+        private static void showNotUpdated(Exception exception)
+        {
+            MessageBox.Show("The component could not be updated: " + exception.Message);
         }
 
         /// <summary>
@@ -86,10 +95,9 @@ namespace AutoCADPelneren.Model
                         // Height cell leaves the bounds unchanged.
                         if (double.TryParse(row["Height"].ToString(), out height))
                         {
-                            // Only the top Y is set from the typed height, so the resulting extent
-                            // equals the height only when BoundsMin.Y is 0. For example, with
-                            // BoundsMin.Y 0.5, typing 2 gives an extent of 1.5.
-                            comp.BoundsMax.Y = height;
+                            // The top Y is set from the base, so the extent equals the typed
+                            // height. For example, with BoundsMin.Y 0.5, typing 2 gives 2.5.
+                            comp.BoundsMax.Y = comp.BoundsMin.Y + height;
                         }
                     }
                 }
@@ -271,26 +279,34 @@ namespace AutoCADPelneren.Model
             {
                 foreach (string id in entityIds.Keys)
                 {
-                    Document doc = Application.DocumentManager.MdiActiveDocument;
-                    Database db = doc.Database;
-                    Entity acadEntity = null;
-                    PelneRenForAutoCADComponent pelneRenForAutoCADComponent = null;
-                    using (Transaction acTrans = db.TransactionManager.StartTransaction())
+                    // A component that fails is reported, and the others are still updated.
+                    try
                     {
-                        var objectId = new ObjectId(new IntPtr(Convert.ToInt64(id)));
-                        acadEntity = AutoCADPojo.GetAutoCADEntity(objectId, acTrans);
-                        // Entities that are not hatches are resolved to their attached hatch, and
-                        // that hatch is where the data is written.
-                        if (!(acadEntity is Hatch))
+                        Document doc = Application.DocumentManager.MdiActiveDocument;
+                        Database db = doc.Database;
+                        Entity acadEntity = null;
+                        PelneRenForAutoCADComponent pelneRenForAutoCADComponent = null;
+                        using (Transaction acTrans = db.TransactionManager.StartTransaction())
                         {
-                            acadEntity = EntityManager.getHatchAttachedWith(acadEntity, acTrans);
+                            var objectId = new ObjectId(new IntPtr(Convert.ToInt64(id)));
+                            acadEntity = AutoCADPojo.GetAutoCADEntity(objectId, acTrans);
+                            // Entities that are not hatches are resolved to their attached hatch, and
+                            // that hatch is where the data is written.
+                            if (!(acadEntity is Hatch))
+                            {
+                                acadEntity = EntityManager.getHatchAttachedWith(acadEntity, acTrans);
+                            }
+                            pelneRenForAutoCADComponent = entityIds[id]["PelneRenForAutoCADComponent"] as PelneRenForAutoCADComponent;
+                            // The values always come from the single edited row, while the target
+                            // component comes from each selected row.
+                            updateComponentValues(row, pelneRenForAutoCADComponent, currentStage);
+                            EntityManager.DumpObjectIntoEnity(acadEntity, pelneRenForAutoCADComponent);
+                            acTrans.Commit();
                         }
-                        pelneRenForAutoCADComponent = entityIds[id]["PelneRenForAutoCADComponent"] as PelneRenForAutoCADComponent;
-                        // The values always come from the single edited row, while the target
-                        // component comes from each selected row.
-                        updateComponentValues(row, pelneRenForAutoCADComponent, currentStage);
-                        EntityManager.DumpObjectIntoEnity(acadEntity, pelneRenForAutoCADComponent);
-                        acTrans.Commit();
+                    }
+                    catch (Exception exception)
+                    {
+                        showNotUpdated(exception);
                     }
                 }
             }
