@@ -57,8 +57,8 @@ namespace AutoCADPelneren
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 // The document is locked before the transaction starts, because changing entities
-                // from outside a command context needs a lock.
-                doc.LockDocument();
+                // from outside a command context needs a lock; it is released with it.
+                using (doc.LockDocument())
                 using (Autodesk.AutoCAD.DatabaseServices.Transaction lTrans = db.TransactionManager.StartTransaction())
                 {
                     foreach (ObjectId id in ids)
@@ -112,7 +112,7 @@ namespace AutoCADPelneren
                 ObjectIdCollection ids = GetEntitiesOnLayer(layerName);
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
-                doc.LockDocument();
+                using (doc.LockDocument())
                 using (Autodesk.AutoCAD.DatabaseServices.Transaction lTrans = db.TransactionManager.StartTransaction())
                 {
                     foreach (ObjectId id in ids)

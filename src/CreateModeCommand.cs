@@ -218,11 +218,11 @@ namespace AutoCADPelneren
             {
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
-                // The document must be locked because this is reached from a modeless UI context.
-                // The lock is not disposed here.
-                doc.LockDocument();
                 var unitValue = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.Insunits;
 
+                // The document must be locked because this is reached from a modeless UI context;
+                // the lock is released with the transaction.
+                using (doc.LockDocument())
                 using (Transaction acTrans = db.TransactionManager.StartTransaction())
                 {
                     CreatePelneRenLayer(acTrans);
@@ -283,8 +283,8 @@ namespace AutoCADPelneren
             {
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
-                doc.LockDocument();
 
+                using (doc.LockDocument())
                 using (Transaction acTrans = db.TransactionManager.StartTransaction())
                 {
                     CreatePelneRenLayer(acTrans);
@@ -439,8 +439,8 @@ namespace AutoCADPelneren
             {
                 Autodesk.AutoCAD.ApplicationServices.Document editingCurrentDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = editingCurrentDoc.Database;
-                editingCurrentDoc.LockDocument();
 
+                using (editingCurrentDoc.LockDocument())
                 using (Transaction acTrans = db.TransactionManager.StartTransaction())
                 {
                     // The marker is erased by looking up both the passed circle and m_acHatch
@@ -667,7 +667,7 @@ namespace AutoCADPelneren
 
                 if (objs.Count > 0)
                 {
-                    editingCurrentDoc.LockDocument();
+                    using (editingCurrentDoc.LockDocument())
                     using (Transaction acTrans = editingCurrentDoc.TransactionManager.StartTransaction())
                     {
                         CreatePelneRenLayer(acTrans);

@@ -54,8 +54,6 @@ namespace AutoCADPelneren
                 ObjectIdCollection collection = EntityManager.GetEntitiesOnLayer("PelneRenForAutoCAD");
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database database = doc.Database;
-                // The lock is taken before the dialog, and no code here releases it.
-                doc.LockDocument();
                   
                 string fileName=  SaveDialog();
                 // A cancelled dialog returns an empty file name, so nothing is written and no
@@ -63,6 +61,8 @@ namespace AutoCADPelneren
                 if (fileName == null || fileName =="")
                     return;
 
+                // The lock is taken after the dialog and released with the transaction.
+                using (doc.LockDocument())
                 using (Transaction acTrans = database.TransactionManager.StartTransaction())
                 {
                     // Commits only when validation passed and the zip was saved; on failure the
@@ -308,7 +308,7 @@ namespace AutoCADPelneren
         {
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database database = doc.Database;
-            doc.LockDocument();
+            using (doc.LockDocument())
             using (Transaction acTrans = database.TransactionManager.StartTransaction())
            {
                 Entity objEntity = AutoCADPojo.GetAutoCADEntity(entity, acTrans);
@@ -336,7 +336,7 @@ namespace AutoCADPelneren
 
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database database = doc.Database;
-                doc.LockDocument();
+                using (doc.LockDocument())
                 using (Transaction acTrans = database.TransactionManager.StartTransaction())
                 {
                     Entity objEntity = AutoCADPojo.GetAutoCADEntity(entity, acTrans);
