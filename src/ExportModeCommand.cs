@@ -73,6 +73,12 @@ namespace AutoCADPelneren
                         acTrans.Dispose();
                         System.Windows.Forms.MessageBox.Show("Exported");
                     }
+                    else if (OofB_ComponentList == null)
+                    {
+                        // Nothing is out of the room: there is no room, or the file could not be
+                        // written.
+                        System.Windows.Forms.MessageBox.Show("Export aborted: no room was found, or the file could not be written.", "PelneRenForAutoCAD");
+                    }
                     else
                     {
                         // Entries are stored separated by "|", and each one becomes a line in the
@@ -156,10 +162,12 @@ namespace AutoCADPelneren
                     return false;
                 // Object.xml is written to the current working directory and then zipped, so the
                 // entry name inside the archive is always Object.xml.
-                FileStream writer = new FileStream("Object.xml", FileMode.Create, FileAccess.Write);
-                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(ExportCollection));
-                serializer.Serialize(writer, backgroundCollection);
-                writer.Close();
+                using (FileStream writer = new FileStream("Object.xml", FileMode.Create, FileAccess.Write))
+                {
+                    System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(ExportCollection));
+                    serializer.Serialize(writer, backgroundCollection);
+                    writer.Close();
+                }
                 using (ZipFile zip = new ZipFile())
                 {
                     zip.AddFile("Object.xml");
@@ -192,8 +200,7 @@ namespace AutoCADPelneren
 
         /// <summary>
         /// Returns true only when a Room exists and no non-row component pokes out of its bounds.
-        /// With no Room it returns false while leaving the list empty, so the user gets an empty
-        /// abort message.
+        /// With no Room it returns false while leaving the list empty.
         /// </summary>
         public bool ValidateExport(ExportCollection listComp)
         {
@@ -283,7 +290,7 @@ namespace AutoCADPelneren
         /// </summary>
         private string OofB_ComponentList = null;
        
-        private bool getObjectToHide(ObjectId component, PelneRenForAutoCADComm item)
+        private bool getObjectToHide(ref ObjectId component, PelneRenForAutoCADComm item)
         {
             ObjectIdCollection collection = HideComponent.GetEntitiesOnLayer("PelneRenForAutoCAD");
             {
