@@ -13,7 +13,8 @@ namespace AutoCADPelneren
             image.MakeTransparent();
             System.IO.MemoryStream ms = new System.IO.MemoryStream();
             image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-            
+            // Decoding starts from the stream's position, so it goes back to the start.
+            ms.Position = 0;
             BitmapImage bi = new BitmapImage();
             bi.BeginInit();
             bi.StreamSource = ms;

@@ -20,7 +20,8 @@ namespace AutoCADPelneren
            
             System.IO.MemoryStream ms = new MemoryStream();
             image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-          
+            // Decoding starts from the stream's position, so it goes back to the start.
+            ms.Position = 0;
             System.Windows.Media.Imaging.BitmapImage bi = new System.Windows.Media.Imaging.BitmapImage();
             bi.BeginInit();
             bi.StreamSource = ms;
