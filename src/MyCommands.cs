@@ -13,9 +13,14 @@ namespace AutoCADPelneren
 
     public class MyCommands : Autodesk.AutoCAD.Runtime.IExtensionApplication
     {
+        /// <summary>
+        /// Registers the same global name as MyPickFirst, which the host may keep instead of that
+        /// one, so it opens the wizard too.
+        /// </summary>
        [Autodesk.AutoCAD.Runtime.CommandMethod("BralaDex", "_EXPORTPELNEREN", "_EXPORTPELNEREN", CommandFlags.Modal)]
         public void MyCommand()
         {
+            PlayWizard();
         }
 
         /// <summary>
@@ -45,8 +50,8 @@ namespace AutoCADPelneren
             {
                 Document acDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database acCurDb = acDoc.Database;
-                // This handler is added again each time PlayWizard runs, so repeated calls make
-                // DocumentActivated fire more than once for each activation.
+                // Removed first, so that repeated runs leave one handler for each activation.
+                Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.DocumentActivated -= new DocumentCollectionEventHandler(DocumentActivated);
                 Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.DocumentActivated += new DocumentCollectionEventHandler(DocumentActivated);
 
                 Wizard.Run();
