@@ -23,9 +23,11 @@ namespace AutoCADPelneren
                 {
                     m_PalleteSet = new PaletteSet("PelneRen for AutoCad", new System.Guid("229E43DB-E76F-48F9-849A-CC8D726DF257"));
                 }
-                // Calls Remove(0) even when no tab exists; an exception from that is caught, and
-                // the palette then stays unconfigured.
-                m_PalleteSet.Remove(0);
+                // Keeps only one tab, as the WPF overload does.
+                if (m_PalleteSet.Count > 0)
+                {
+                    m_PalleteSet.Remove(0);
+                }
                 m_PalleteSet.Add(tabName, ct);
                 m_PalleteSet.KeepFocus = true;
                 m_PalleteSet.Visible = true;
@@ -60,7 +62,7 @@ namespace AutoCADPelneren
                 elementHost1.AutoSize = true;
                 elementHost1.Dock = DockStyle.Fill;
                 elementHost1.Child = ct;
-                m_PalleteSet.Add("Add ElementHost", elementHost1);
+                m_PalleteSet.Add(tabName, elementHost1);
                 m_PalleteSet.SetSize(new System.Drawing.Size(420, 300));
                 m_PalleteSet.Dock = DockSides.Left;
             }
