@@ -913,7 +913,8 @@ namespace AutoCADPelneren
             try
             {
                 Hatch hat = sender as Hatch;
-                if (hat != null)
+                // An undone erase (Erased false) brings the hatch back and removes nothing.
+                if (hat != null && e.Erased)
                 {
                     PelneRenForAutoCADComponent pelneren = EntityManager.getDataToDump(hat);
                     // A null lookup result throws here and is caught, so the component stays in

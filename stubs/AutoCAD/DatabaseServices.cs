@@ -225,6 +225,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class ObjectErasedEventArgs : EventArgs
     {
+        public ObjectErasedEventArgs(bool erased)
+        {
+            Erased = erased;
+        }
+
+        /// <summary>
+        /// true when the object was erased, false when an erase was undone.
+        /// </summary>
+        public bool Erased { get; private set; }
     }
 
     public class Database
@@ -420,15 +429,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         /// <summary>
-        /// true erases the object and raises Erased with it as sender; false brings it back.
+        /// true erases the object, false brings it back (as an undo does); either raises Erased
+        /// with it as sender.
         /// </summary>
         public void Erase(bool erasing)
         {
             if (erasing == IsErased)
                 return;
             IsErased = erasing;
-            if (erasing && Erased != null)
-                Erased(this, new ObjectErasedEventArgs());
+            if (Erased != null)
+                Erased(this, new ObjectErasedEventArgs(erasing));
         }
 
         public void UpgradeOpen()

@@ -114,9 +114,12 @@ namespace AutoCADPelneren.Tests
             var crac = Crac("0,0\n2,1\n\n");
             var kept = Crac("5,5\n7,6\n\n");
 
+            Entity hatch, outline;
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                new ObjectId(new IntPtr(crac.EntityID)).GetAutoCADEntity(tr).Erase();
+                outline = Drawing.Layer(tr).OfType<Polyline>().First();
+                hatch = new ObjectId(new IntPtr(crac.EntityID)).GetAutoCADEntity(tr);
+                hatch.Erase();
                 tr.Commit();
             }
 
@@ -127,6 +130,11 @@ namespace AutoCADPelneren.Tests
                 Assert.Equal(new[] { kept.EntityID }, left.OfType<Hatch>().Select(h => h.ObjectId.OldId));
                 Assert.Single(left.OfType<Polyline>());
             }
+
+            // The host's undo brings both back; the hatch coming back erases nothing.
+            outline.Erase(false);
+            hatch.Erase(false);
+            Assert.False(outline.IsErased);
         }
     }
 }
