@@ -297,13 +297,14 @@ namespace AutoCADPelneren
                     Hatch acHatch = CreateHatch(acObjIdColl2, acTrans);
                     item = ChoseObject();
                     
-                    // A component whose template height is zero or negative is rejected. It is
-                    // taken out of the document again, and aborting undoes the polyline, hatch and
-                    // layer created so far.
+                    // A component whose template height is zero or negative is rejected. It (a rack
+                    // row's first rack: its row) is taken out of the document again, and aborting
+                    // undoes the polyline, hatch and layer created so far.
                     if (item.BoundsMax.Y - item.BoundsMin.Y <= 0)
                     {
                         MessageBox.Show("Please check height parameters");
-                        PelneRenForAutoCADDocument.Doucument.RemoveFromDocument(item);
+                        PelneRenForAutoCADDocument.Doucument.RemoveFromDocument(LastGenerateRackRow ?? item);
+                        LastGenerateRackRow = null;
                         acTrans.Abort();
                         return null;
                     }
@@ -616,7 +617,10 @@ namespace AutoCADPelneren
                 }
                 else
                 {
-                    Point3d firstSavedPoint = m_obj1.Center;
+                    // The marker is read in a transaction of its own: the one that made it is over.
+                    Point3d firstSavedPoint;
+                    using (Transaction acTrans = db.TransactionManager.StartTransaction())
+                        firstSavedPoint = ((Circle)AutoCADPojo.GetAutoCADEntity(m_obj1.Id, acTrans)).Center;
                     Point3d secondSavedPoint = curPoint;
                     Point3d upperleft = new Point3d(), upperright = new Point3d(), lowerleft = new Point3d(), lowerright = new Point3d();
                     computeCornerPoints(firstSavedPoint, secondSavedPoint, ref upperleft, ref lowerleft, ref upperright, ref lowerright);
