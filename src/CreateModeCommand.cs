@@ -100,8 +100,9 @@ namespace AutoCADPelneren
             {
                 if (m_Insatance == null)
                 {
-                    m_Insatance = new CreateModeCommand();
+                    // The factor is read first, so an instance is kept only once it has been read.
                     converSionFactorforLength = UnitsConverter.GetConversionFactor(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.Insunits, Autodesk.AutoCAD.DatabaseServices.UnitsValue.Meters);
+                    m_Insatance = new CreateModeCommand();
                 }
                 return m_Insatance;
             }
