@@ -704,7 +704,8 @@ namespace AutoCADPelneren
                             if (item.BoundsMax.Y - item.BoundsMin.Y <= 0)
                             {
                                 MessageBox.Show("Please check height parameters");
-                                PelneRenForAutoCADDocument.Doucument.RemoveFromDocument(item);
+                                PelneRenForAutoCADDocument.Doucument.RemoveFromDocument(LastGenerateRackRow ?? item);
+                                LastGenerateRackRow = null;
                                 acTrans.Abort();
                                 return ppr.Status;
                             }
@@ -1053,6 +1054,7 @@ namespace AutoCADPelneren
         /// </summary>
         private void addDuplicateEntity(Hatch hat = null)
         {
+            Extents3d bounds;
             if (LastGenerateRackRow != null)
             {
                 Autodesk.AutoCAD.ApplicationServices.Document editingCurrentDoc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
@@ -1062,8 +1064,9 @@ namespace AutoCADPelneren
                 {
                     ObjectId id = new ObjectId(new IntPtr(Convert.ToInt64(LastGenerateRackRow.Racks[0].EntityID)));
                     // The first rack's hatch is read in a transaction that is never committed.
-                    // Only its bounds are used afterwards.
+                    // Only its bounds are used afterwards, so they are read while it is open.
                     hat = AutoCADPojo.GetAutoCADEntity(id, acTrans) as Hatch;
+                    bounds = hat.Bounds.Value;
                 }
             }
             else
@@ -1076,13 +1079,14 @@ namespace AutoCADPelneren
             Point3d nextRightPoint;
 
             int duplicateCopy = DuplicateCopy;
-            if (duplicateCopy > 0)
+            // A count of 0 adds no copies, as 1 does, and the row is still finished below.
+            if (duplicateCopy >= 0)
             {
                 FlowDirectionType flowDirection = DuplicateFlowDirection;
                 Point3d upperleft = new Point3d(), upperright = new Point3d(), lowerleft = new Point3d(), lowerright = new Point3d();
                 // Corners are kept in ref variables. Each copy overwrites them with its own
                 // rectangle, so the next copy steps on from the last.
-                computeCornerPoints(hat.Bounds.Value.MinPoint, hat.Bounds.Value.MaxPoint, ref upperleft, ref lowerleft, ref upperright, ref lowerright);
+                computeCornerPoints(bounds.MinPoint, bounds.MaxPoint, ref upperleft, ref lowerleft, ref upperright, ref lowerright);
                
                 for (int i = 0;i< duplicateCopy - 1; i++)
                 {

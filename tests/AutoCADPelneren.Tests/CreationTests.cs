@@ -150,6 +150,21 @@ namespace AutoCADPelneren.Tests
             Assert.Empty(document.CracContainer);
         }
 
+        [Fact]
+        public void RackRowWithACountOfZeroIsStillARowAndTheNextPickAnother()
+        {
+            var doc = Host.NewDrawing();
+            CreateModeCommand.DuplicateFlowDirection = FlowDirectionType.Positive_X;
+            CreateModeCommand.DuplicateCopy = 0;
+
+            Create(ComponentTypes.RackRow, ChoseSelectionMode.Drawing, new PelneRenForAutoCADRackRow(1, 2, 500), "0,0\n6,10\n20,0\n26,10\n\n");
+
+            var rows = PelneRenForAutoCADDocument.Doucument.RackRowContainer.Cast<PelneRenForAutoCADRackRow>().ToList();
+            Assert.Equal(new[] { 1, 1 }, rows.Select(r => r.RackCount));
+            using (var tr = doc.Database.TransactionManager.StartTransaction())
+                Assert.Equal(rows.Select(r => r.EntityID), Drawing.Layer(tr).Where(e => e.getDataToDump() is PelneRenForAutoCADRackRow).Select(e => e.ObjectId.OldId));
+        }
+
         [Theory]
         [InlineData(FlowDirectionType.Negative_X, new[] { 10.0, 4, -2 }, new[] { 0.0, 0, 0 })]
         [InlineData(FlowDirectionType.Negative_Y, new[] { 10.0, 10, 10 }, new[] { 0.0, -5, -10 })]
