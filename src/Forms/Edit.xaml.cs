@@ -33,7 +33,7 @@ namespace AutoCADPelneren.Forms
         /// <summary>
         /// Builds the main grid from a fresh table and the top grid from a one-row template of the
         /// same columns. AcceptChanges resets every row to Unchanged, so only rows the user edits
-        /// afterwards count as Modified and get written back.
+        /// afterwards count as Modified and get written back; every rebuild below does the same.
         /// </summary>
         public void Load(ComponentTypes types,Stage stage)
         {
@@ -188,6 +188,7 @@ namespace AutoCADPelneren.Forms
                     EraseRow(row);
                 }
                 this.m_marked.Clear();
+                this.m_markedIndex.Clear();
             }
             catch (Exception) { }
         }
@@ -281,6 +282,9 @@ namespace AutoCADPelneren.Forms
                     }
                 }
                 EraseMultiple(this.m_marked);
+                // Marked rows may belong to a table built before the last rebuild, so the grid is
+                // rebuilt from the document.
+                RefreshPanel();
 
             }
             catch (Exception) { }
@@ -317,6 +321,7 @@ namespace AutoCADPelneren.Forms
                             
                         }
                         DataTable dtTable = Wizard.CreateTable(this.ComponentType);
+                        dtTable.AcceptChanges();
                         this.gridViewer.ItemsSource = dtTable.DefaultView;
                     }
                     catch (Exception excetpion) { }
@@ -362,6 +367,7 @@ namespace AutoCADPelneren.Forms
                         }
                     }
                     DataTable dtTable1 = Wizard.CreateTable(this.ComponentType);
+                    dtTable1.AcceptChanges();
 
                     this.gridViewer.ItemsSource = dtTable1.DefaultView;
                 }
@@ -386,6 +392,7 @@ namespace AutoCADPelneren.Forms
                     this.m_marked.Clear();
 
                     DataTable dtTable1 = Wizard.CreateTable(this.ComponentType);
+                    dtTable1.AcceptChanges();
 
                     this.gridViewer.ItemsSource = dtTable1.DefaultView;
                 }
@@ -404,6 +411,7 @@ namespace AutoCADPelneren.Forms
             try
             {
                 DataTable dtTable1 = Wizard.CreateTable(this.ComponentType);
+                dtTable1.AcceptChanges();
 
                 this.gridViewer.ItemsSource = dtTable1.DefaultView;
                 if (this.m_marked.Count != 0)
@@ -574,6 +582,8 @@ namespace AutoCADPelneren.Forms
                     if (rowEdit.RowState == DataRowState.Modified)
                     {
                         AutoCADPelneren.Model.EditComponentModel.UpdateMultiComponent(rowview, this.m_marked, this.CurrentStage);
+                        // Applied once: the bulk row counts as unchanged until it is edited again.
+                        rowEdit.AcceptChanges();
                         RefreshPanel();
                     }
                 }
