@@ -210,7 +210,7 @@ namespace AutoCADPelneren.Forms.Editors
             try
             {
 
-                gridViewer.ItemsSource = Wizard.CreateTable(ComponentTypes.CRAC).DefaultView;
+                gridViewer.ItemsSource = Wizard.CreateTable(ComponentTypes.Block).DefaultView;
                 gridViewer.InvalidateVisual();
             }
             catch (Exception ex)

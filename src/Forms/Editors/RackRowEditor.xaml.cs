@@ -278,7 +278,7 @@ namespace AutoCADPelneren.Forms.Editors
         {
             try
             {
-                gridViewer.ItemsSource = Wizard.CreateTable(ComponentTypes.CRAC).DefaultView;
+                gridViewer.ItemsSource = Wizard.CreateTable(ComponentTypes.RackRow).DefaultView;
                 gridViewer.InvalidateVisual();
             }
             catch (Exception)
