@@ -57,8 +57,8 @@ namespace AutoCADPelneren.Forms.Editors
                 }
                 // New blocks created in the drawing take their values from this template.
                 CreateModeCommand.DuplicateTheComponentValues = block;
-                // Subscribed on every Load, so repeated Loaded events add further handlers and the
-                // grid rebuild runs once per handler.
+                // Subscribed on every Load and removed again on Unloaded, so the panel holds one
+                // handler while it is shown.
                 CreateModeCommand.ObjectCreated += new CreateModeCommand.ObjectCreate(CreateModeCommand_ObjectCreated);
                 if (HideComponent.ComponetVisible(ComponentTypes.Block))
                 {
@@ -220,6 +220,7 @@ namespace AutoCADPelneren.Forms.Editors
         }
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
+            CreateModeCommand.ObjectCreated -= CreateModeCommand_ObjectCreated;
             SelectionModel.RemoveAllSelection();
         }
 

@@ -51,9 +51,9 @@ namespace AutoCADPelneren.Forms.Editors
         }
 
         /// <summary>
-        /// Runs on every Loaded event, so each call adds another ObjectCreated handler and appends
-        /// the unit text to the height label again. Any exception stops the remaining steps without
-        /// a message.
+        /// Runs on every Loaded event, so each call appends the unit text to the height label again;
+        /// the ObjectCreated handler it adds is removed on Unloaded. Any exception stops the
+        /// remaining steps without a message.
         /// </summary>
         public void Load()
         {
@@ -285,6 +285,7 @@ namespace AutoCADPelneren.Forms.Editors
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
+            CreateModeCommand.ObjectCreated -= CreateModeCommand_ObjectCreated;
             SelectionModel.RemoveAllSelection();
         }
 

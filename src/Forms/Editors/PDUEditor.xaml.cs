@@ -64,9 +64,8 @@ namespace AutoCADPelneren.Forms.Editors
                 // New PDUs copy their height and heat load from this template component.
                 CreateModeCommand.DuplicateTheComponentValues = component;
 
-                // Load runs on every Loaded event, so each reload adds this handler to
-                // ObjectCreated again and the grid may be rebuilt more than once for one new
-                // object.
+                // Load runs on every Loaded event; Unloaded removes this handler again, so the grid
+                // is rebuilt once for one new object.
                 CreateModeCommand.ObjectCreated += this.CreateModeCommand_ObjectCreated;
                 // m_Visible starts from the drawing's real visibility state, so the first
                 // Hide/Show press does the right thing even if PDUs were hidden earlier.
@@ -237,6 +236,7 @@ namespace AutoCADPelneren.Forms.Editors
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
+            CreateModeCommand.ObjectCreated -= this.CreateModeCommand_ObjectCreated;
             SelectionModel.RemoveAllSelection();
         }
 

@@ -126,8 +126,8 @@ namespace AutoCADPelneren.Forms.Editors
                     CreateModeCommand.DuplicateFlowDirection = (FlowDirectionType)cmbrackRowDirection.SelectedItem;
                 }
 
-                // The handler is added on every Load, so a control loaded more than once receives
-                // ObjectCreated once per subscription.
+                // The handler is added on every Load and removed on Unloaded, so a control loaded
+                // again receives ObjectCreated once.
                 CreateModeCommand.ObjectCreated += CreateModeCommand_ObjectCreated;
                 // Picks up the current visibility of rack rows so the first Hide/Show click
                 // toggles from the drawing's real state.
@@ -289,7 +289,7 @@ namespace AutoCADPelneren.Forms.Editors
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-
+            CreateModeCommand.ObjectCreated -= CreateModeCommand_ObjectCreated;
             SelectionModel.RemoveAllSelection();
         }
 

@@ -184,6 +184,7 @@ namespace AutoCADPelneren.Forms.Editors
 
       private void UserControl_Unloaded(object sender, RoutedEventArgs e)
       {
+         CreateModeCommand.ObjectCreated -= new CreateModeCommand.ObjectCreate(CreateModeCommand_ObjectCreated);
          SelectionModel.RemoveAllSelection();
       }
 
