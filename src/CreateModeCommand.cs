@@ -298,9 +298,9 @@ namespace AutoCADPelneren
                     Hatch acHatch = CreateHatch(acObjIdColl2, acTrans);
                     item = ChoseObject();
                     
-                    // A component whose template height is zero or negative is rejected. It (a rack
-                    // row's first rack: its row) is taken out of the document again, and aborting
-                    // undoes the polyline, hatch and layer created so far.
+                    // A component whose template height is zero or negative is rejected. It (for a
+                    // rack row's first rack, the whole row) is taken out of the document again, and
+                    // aborting undoes the polyline, hatch and layer created so far.
                     if (item.BoundsMax.Y - item.BoundsMin.Y <= 0)
                     {
                         MessageBox.Show("Please check height parameters");
