@@ -1174,10 +1174,11 @@ namespace AutoCADPelneren
             {
                 int index = 1; 
                 // Always index 1. The loop ends only when the calls in it shrink Racks to a single
-                // entry.
-                PelneRenForAutoCADDocument.Doucument.RemovedAttachedComponentWith(LastGenerateRackRow.Racks[index]);
-                EntityManager.RemoveEntity(LastGenerateRackRow.Racks[index].EntityID.ToString());
-                PelneRenForAutoCADDocument.Doucument.RemoveFromDocument(LastGenerateRackRow.Racks[index]);
+                // entry. The rack is read once: erasing its hatch may already take it out of the row.
+                PelneRenForAutoCADComponent rack = LastGenerateRackRow.Racks[index];
+                PelneRenForAutoCADDocument.Doucument.RemovedAttachedComponentWith(rack);
+                EntityManager.RemoveEntity(rack.EntityID.ToString());
+                PelneRenForAutoCADDocument.Doucument.RemoveFromDocument(rack);
             }
             for (int i = LastGenerateRackRow.Racks.Count - 1; i > 0; i--)
                 LastGenerateRackRow.Racks.RemoveAt(i);

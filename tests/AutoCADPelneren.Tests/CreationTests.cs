@@ -82,11 +82,31 @@ namespace AutoCADPelneren.Tests
             CreateModeCommand.Instance().reDefinedPreviousRackrow();
 
             Assert.Equal(new[] { 0.0, 6 }, MinX(row));
-            // The row keeps one data hatch, which now holds the two racks.
+            AssertDrawnRow(doc, 2);
+
+            // An even count: each dropped rack is taken out of the row once.
+            CreateModeCommand.DuplicateCopy = 6;
+            CreateModeCommand.Instance().reDefinedPreviousRackrow();
+
+            Assert.Equal(new[] { 0.0, 6, 12, 18, 24, 30 }, MinX(row));
+            Assert.Equal(new[] { "Rack", "Rack_1", "Rack_2", "Rack_3", "Rack_4", "Rack_5" }, row.Racks.Select(r => r.Name));
+            AssertDrawnRow(doc, 6);
+        }
+
+        /// <summary>
+        /// The row keeps one data hatch, which holds its racks, and each rack has its outline,
+        /// hatch and arrow; no dropped rack is left behind.
+        /// </summary>
+        static void AssertDrawnRow(Autodesk.AutoCAD.ApplicationServices.Document doc, int racks)
+        {
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
-                var rows = Drawing.Layer(tr).Select(e => e.getDataToDump()).OfType<PelneRenForAutoCADRackRow>();
-                Assert.Equal(2, Assert.Single(rows).RackCount);
+                var entities = Drawing.Layer(tr);
+                var rows = entities.Select(e => e.getDataToDump()).OfType<PelneRenForAutoCADRackRow>();
+                Assert.Equal(racks, Assert.Single(rows).RackCount);
+                Assert.Equal(racks, entities.OfType<Hatch>().Select(e => e.getDataToDump()).OfType<PelneRenForAutoCADRack>().Count());
+                Assert.Equal(racks, entities.OfType<Polyline>().Count());
+                Assert.Equal(racks, entities.OfType<MLeader>().Count());
             }
         }
 
