@@ -284,13 +284,13 @@ namespace AutoCADPelneren.Comms
       /// <returns></returns>
       public PelneRenForAutoCADRackRow FindRackRowParent(PelneRenForAutoCADRack rack)
       {
-         foreach (PelneRenForAutoCADRackRow racks in this.RackRowContainer)
+         foreach (PelneRenForAutoCADRackRow rackRow in this.RackRowContainer)
          {
-            foreach (PelneRenForAutoCADRack rackss in racks.Racks)
+            foreach (PelneRenForAutoCADRack rowRack in rackRow.Racks)
             {
-               if (rackss.EntityID == rack.EntityID)
+               if (rowRack.EntityID == rack.EntityID)
                {
-                  return racks;
+                  return rackRow;
                }
             }
          }
@@ -304,13 +304,13 @@ namespace AutoCADPelneren.Comms
       /// </summary>
       public void UpdatingRackRowRackWithNewID(System.Collections.Generic.Dictionary<long, long> m_OtherEntityNewIDLinks)
       {
-         foreach (PelneRenForAutoCADRackRow racks in this.RackRowContainer)
+         foreach (PelneRenForAutoCADRackRow rackRow in this.RackRowContainer)
          {
-            foreach (PelneRenForAutoCADRack rackss in racks.Racks)
+            foreach (PelneRenForAutoCADRack rack in rackRow.Racks)
             {
-               if (m_OtherEntityNewIDLinks.ContainsKey(rackss.EntityID))
+               if (m_OtherEntityNewIDLinks.ContainsKey(rack.EntityID))
                {
-                  rackss.EntityID = m_OtherEntityNewIDLinks[rackss.EntityID];
+                  rack.EntityID = m_OtherEntityNewIDLinks[rack.EntityID];
                }
 
             }

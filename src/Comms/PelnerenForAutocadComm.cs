@@ -224,7 +224,7 @@ namespace AutoCADPelneren.Comms
       /// <summary>
       /// A rack is not added to any list. It only gets a name that is unique within the given row.
       /// </summary>
-      public void AddtoDocument(PelneRenForAutoCADRackRow rackow = null)
+      public void AddtoDocument(PelneRenForAutoCADRackRow rackRow = null)
       {
          try
          {
@@ -259,9 +259,9 @@ namespace AutoCADPelneren.Comms
             }
             else if (this is PelneRenForAutoCADRack)
             {
-               if (rackow != null)
+               if (rackRow != null)
                {
-                  var rackWithSameName = rackow.Racks.Find(x => x.Name == this.Name);
+                  var rackWithSameName = rackRow.Racks.Find(x => x.Name == this.Name);
                   if (rackWithSameName != null)
                   {
                      int increment = 0;
@@ -271,7 +271,7 @@ namespace AutoCADPelneren.Comms
                      {
                         increment++;
                         nextAllocatedName = oldName + "_" + increment;
-                        rackWithSameName = rackow.Racks.Find(x => x.Name == nextAllocatedName);
+                        rackWithSameName = rackRow.Racks.Find(x => x.Name == nextAllocatedName);
                      }
                      base.Name = nextAllocatedName;
                   }
