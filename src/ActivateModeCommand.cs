@@ -63,7 +63,7 @@ namespace AutoCADPelneren
                 {
                     foreach (ObjectId id in ids)
                     {
-                       Autodesk.AutoCAD.DatabaseServices.Entity       ent = ((Entity)AutoCADPojo.GetAutoCADEntity(id, lTrans));
+                       Autodesk.AutoCAD.DatabaseServices.Entity       ent = AutoCADPojo.GetAutoCADEntity(id, lTrans);
                         ent.Visible = false;
                     }
                     // The visibility changes are queued and flushed before commit so the hidden
@@ -117,7 +117,7 @@ namespace AutoCADPelneren
                 {
                     foreach (ObjectId id in ids)
                     {
-                        Autodesk.AutoCAD.DatabaseServices.Entity ent = ((Entity)AutoCADPojo.GetAutoCADEntity(id, lTrans));
+                        Autodesk.AutoCAD.DatabaseServices.Entity ent = AutoCADPojo.GetAutoCADEntity(id, lTrans);
                         ent.Visible = true;
                     }
                     lTrans.Commit();

@@ -383,7 +383,7 @@ namespace AutoCADPelneren.Comms
                      }
                      else
                      {
-                        exportCollection.BaseCommCollection.Add((PelneRenForAutoCADComm)component);
+                        exportCollection.BaseCommCollection.Add(component);
                         component.AddtoDocument();
                      }
                   }
@@ -425,7 +425,7 @@ namespace AutoCADPelneren.Comms
                   // The row's EntityID is used as a raw ObjectId pointer value.
                   ObjectId id = new ObjectId((IntPtr)(Convert.ToInt64(rackRow.EntityID)));
                   Entity entity = id.GetAutoCADEntity(tr);
-                  entity.DumpObjectIntoEnity((PelneRenForAutoCADComponent)rackRow);
+                  entity.DumpObjectIntoEnity(rackRow);
                }
                tr.Commit();
             }
@@ -453,7 +453,7 @@ namespace AutoCADPelneren.Comms
                {
                   Entity entity = entityID.GetAutoCADEntity(tr);
                   PelneRenForAutoCADComponent component = entity.getDataToDump();
-                  exportCollection.BaseCommCollection.Add((PelneRenForAutoCADComm)component);
+                  exportCollection.BaseCommCollection.Add(component);
 
                }
                tr.Commit();

@@ -43,7 +43,7 @@ namespace AutoCADPelneren.Model
                             if (!en.IsErased)
                             {
                                 var ent = AutoCADPojo.GetAutoCADEntity(en.Id, objTransaction);
-                                Entity changableEnt = ent as Entity;
+                                Entity changableEnt = ent;
                                 
                                 // Only hatches are recoloured, and any other entity is replaced by
                                 // its attached hatch. The list stores the hatch itself, so this
@@ -111,7 +111,7 @@ namespace AutoCADPelneren.Model
                             if (!en.IsErased)
                             {
                                 var ent = AutoCADPojo.GetAutoCADEntity(en.Id, objTransaction);
-                                Entity changableEnt = ent as Entity;
+                                Entity changableEnt = ent;
                                 if (!(ent is Hatch))
                                 {
                                     changableEnt = EntityManager.getHatchAttachedWith(changableEnt, objTransaction);

@@ -347,7 +347,7 @@ namespace AutoCADPelneren.Forms.Editors
                 }
                 for (int i = 0; i < temp.Count; i++)
                 {
-                    DataRowView row = (DataRowView)temp[i];
+                    DataRowView row = temp[i];
                     row.Delete();
                 }
 

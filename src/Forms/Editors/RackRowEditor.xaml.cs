@@ -115,8 +115,8 @@ namespace AutoCADPelneren.Forms.Editors
                 double height = heightNumeric.Value > 0 ? heightNumeric.Value : 0.0;
                 double heatLoad = heatLoadNumeric.Value > 0 ? heatLoadNumeric.Value : 0.0;
                 PelneRenForAutoCADRackRow rackrow = new PelneRenForAutoCADRackRow(Convert.ToInt16(rackRowCountNumeric.Value), 
-                    (int)Convert.ToInt16(height), 
-                    (double)heatLoad, (FlowDirectionType)cmbFlowDirection.SelectedItem);
+                    Convert.ToInt16(height), 
+                    heatLoad, (FlowDirectionType)cmbFlowDirection.SelectedItem);
                 CreateModeCommand.DuplicateTheComponentValues = rackrow;
 
                 int count = 0;
@@ -333,7 +333,7 @@ namespace AutoCADPelneren.Forms.Editors
                     if (heightNumeric.Value >0 && heatLoadNumeric.Value > 0)
                     {
                         PelneRenForAutoCADRackRow rackrow = new PelneRenForAutoCADRackRow(Convert.ToInt16(rackRowCountNumeric.Value), 
-                            (int)Convert.ToInt16(heightNumeric.Value), 
+                            Convert.ToInt16(heightNumeric.Value), 
                             (double)heatLoadNumeric.Value, 
                             (FlowDirectionType)cmbFlowDirection.SelectedItem);
                         CreateModeCommand.DuplicateTheComponentValues = rackrow;
