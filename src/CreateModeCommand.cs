@@ -379,7 +379,6 @@ namespace AutoCADPelneren
         {
             double spaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 6));
             double spaceseedYafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.Y - entity.Bounds.Value.MinPoint.Y) / 2));
-            double startspaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 4));
             double xp0 = entity.Bounds.Value.MinPoint.X + spaceseedXafterCut;
             double yp0 = entity.Bounds.Value.MinPoint.Y + spaceseedYafterCut;
             double zp0 = 0.0;
@@ -395,7 +394,6 @@ namespace AutoCADPelneren
         {
             double spaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 6));
             double spaceseedYafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.Y - entity.Bounds.Value.MinPoint.Y) / 2));
-            double startspaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 4));
             double xp0 = entity.Bounds.Value.MaxPoint.X - spaceseedXafterCut;
             double yp0 = entity.Bounds.Value.MinPoint.Y + spaceseedYafterCut;
             double zp0 = 0.0;
@@ -404,16 +402,16 @@ namespace AutoCADPelneren
         }
 
         /// <summary>
-        /// Start of a vertical arrow. The names are swapped here: X is half the width in and Y is
-        /// one sixth of the height up. With bounds of 0..12 by 0..12 this gives (6, 2).
+        /// Start of a vertical arrow: half the width (rounded up) in from the left edge, one sixth
+        /// of the height (rounded up) up from the bottom edge. With bounds of 0..12 by 0..12 this
+        /// gives (6, 2).
         /// </summary>
         private static Point3d leaderStartVertexY(Entity entity)
         {
-            double spaceseedYafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 2));
-            double spaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.Y - entity.Bounds.Value.MinPoint.Y) / 6));
-            double startspaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 4));
-            double xp0 = entity.Bounds.Value.MinPoint.X + spaceseedYafterCut;
-            double yp0 = entity.Bounds.Value.MinPoint.Y + spaceseedXafterCut;
+            double spaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 2));
+            double spaceseedYafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.Y - entity.Bounds.Value.MinPoint.Y) / 6));
+            double xp0 = entity.Bounds.Value.MinPoint.X + spaceseedXafterCut;
+            double yp0 = entity.Bounds.Value.MinPoint.Y + spaceseedYafterCut;
             double zp0 = 0.0;
             Point3d p0 = new Point3d(xp0, yp0, zp0);
             return p0;
@@ -425,11 +423,10 @@ namespace AutoCADPelneren
         /// </summary>
         private static Point3d leaderEndVertexY(Entity entity)
         {
-            double spaceseedYafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 2));
-            double spaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.Y - entity.Bounds.Value.MinPoint.Y) / 6));
-            double startspaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 4));
-            double xp0 = entity.Bounds.Value.MinPoint.X + spaceseedYafterCut;
-            double yp0 = entity.Bounds.Value.MaxPoint.Y - spaceseedXafterCut;
+            double spaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 2));
+            double spaceseedYafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.Y - entity.Bounds.Value.MinPoint.Y) / 6));
+            double xp0 = entity.Bounds.Value.MinPoint.X + spaceseedXafterCut;
+            double yp0 = entity.Bounds.Value.MaxPoint.Y - spaceseedYafterCut;
             double zp0 = 0.0;
             Point3d p0 = new Point3d(xp0, yp0, zp0);
             return p0;
@@ -468,13 +465,6 @@ namespace AutoCADPelneren
         /// </summary>
         private MLeader SetLeaderAccordingFlow(Entity entity, FlowDirectionType type)
         {
-            double spaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 6));
-            double spaceseedYafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.Y - entity.Bounds.Value.MinPoint.Y) / 2));
-            double startspaceseedXafterCut = Math.Ceiling(((entity.Bounds.Value.MaxPoint.X - entity.Bounds.Value.MinPoint.X) / 4));
-
-            double xp0 = 0.0;
-            double yp0 = 0.0;
-            double zp0 = 0.0;
             int index = 0;
             double arrowSizeValue;
             // The arrow size is one sixth of the shorter side. Example: a 12 by 30 rack gives 2.
@@ -513,34 +503,22 @@ namespace AutoCADPelneren
             switch (type)
             {
                 case FlowDirectionType.Positive_X:
-                    xp0 = entity.Bounds.Value.MinPoint.X + spaceseedXafterCut;
-                    yp0 = entity.Bounds.Value.MinPoint.Y + spaceseedYafterCut;
-                    zp0 = 0.0;
                     index = mld.AddLeaderLine(leaderStartVertexX(entity));
                     mld.AddFirstVertex(index, leaderEndVertexX(entity));
                     mld.ArrowSize = arrowSizeValue;
 
                     break;
                 case FlowDirectionType.Negative_X:
-                    xp0 = entity.Bounds.Value.MinPoint.X + spaceseedXafterCut;
-                    yp0 = entity.Bounds.Value.MinPoint.Y + spaceseedYafterCut;
-                    zp0 = 0.0;
                     index = mld.AddLeaderLine(leaderEndVertexX(entity));
                     mld.AddFirstVertex(index, leaderStartVertexX(entity));
                     mld.ArrowSize = arrowSizeValue;
                     break;
                 case FlowDirectionType.Positive_Y:
-                    xp0 = entity.Bounds.Value.MinPoint.X + spaceseedXafterCut;
-                    yp0 = entity.Bounds.Value.MinPoint.Y + spaceseedYafterCut;
-                    zp0 = 0.0;
                     index = mld.AddLeaderLine(leaderStartVertexY(entity));
                     mld.AddFirstVertex(index, leaderEndVertexY(entity));
                     mld.ArrowSize = arrowSizeValue;
                     break;
                 case FlowDirectionType.Negative_Y:
-                    xp0 = entity.Bounds.Value.MinPoint.X + spaceseedXafterCut;
-                    yp0 = entity.Bounds.Value.MinPoint.Y + spaceseedYafterCut;                    
-                    zp0 = 0.0;
                     index = mld.AddLeaderLine(leaderEndVertexY(entity));
                     mld.AddFirstVertex(index, leaderStartVertexY(entity));
                     mld.ArrowSize = arrowSizeValue;
