@@ -910,7 +910,6 @@ namespace AutoCADPelneren
                         ObjectId id = new ObjectId(new IntPtr(Convert.ToInt64(pelneren.EntityID)));
                         using (Transaction acTrans = db.TransactionManager.StartTransaction())
                         {
-                            Entity entity = AutoCADPojo.GetAutoCADEntity(id, acTrans);
                             // The linked entity is assumed to be a polyline. Any other type gives
                             // a null and throws, so nothing is erased.
                             Polyline poly = AutoCADPojo.GetAutoCADEntity(id, acTrans) as Polyline;
@@ -1111,8 +1110,8 @@ namespace AutoCADPelneren
                                 break;
                             }
                     }
-                    PelneRenForAutoCADComponent item = null;
-                    Hatch returnedHat = createNextComponent(nextRightPoint, nextLeftPoint, ref upperleft, ref lowerleft, ref upperright, ref lowerright, out item);
+                    PelneRenForAutoCADComponent item;
+                    createNextComponent(nextRightPoint, nextLeftPoint, ref upperleft, ref lowerleft, ref upperright, ref lowerright, out item);
                     // A rejected copy adds null to Racks.
                     LastGenerateRackRow.Racks.Add(item as PelneRenForAutoCADRack);
                 }

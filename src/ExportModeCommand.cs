@@ -347,7 +347,6 @@ namespace AutoCADPelneren
                 using (Transaction acTrans = database.TransactionManager.StartTransaction())
                 {
                     Entity objEntity = AutoCADPojo.GetAutoCADEntity(entity, acTrans);
-                    bool flag = true;
                     // For a Polyline or MLeader, the linked hatch is looked up and both are hidden
                     // only when that hatch is found.
                     if (objEntity is Polyline || objEntity is MLeader)

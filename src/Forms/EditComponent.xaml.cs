@@ -525,12 +525,11 @@ namespace AutoCADPelneren.Forms
             this.rightClickContextMenu.Items.Add(item);
         }
         /// <summary>
-        /// Opens the child-count window for the focused row only. The local dictionary is not used.
+        /// Opens the child-count window for the focused row only.
         /// </summary>
         private void OpenChildCount(object sender, RoutedEventArgs e)
         {
 
-            Dictionary<string, DataRow> m_marked = new Dictionary<string, DataRow>();
             DataRowView focusedRowView = this.gridViewer.SelectedItem as DataRowView;
             ChildCountInput input = new ChildCountInput(focusedRowView);
             input.Show();
