@@ -85,7 +85,7 @@ namespace AutoCADPelneren
             {
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Editor ed = doc.Editor;
-                TypedValue[] filter = { new TypedValue(8, layerName) };
+                TypedValue[] filter = { new TypedValue((int)DxfCode.LayerName, layerName) };
                 SelectionFilter selectionFilter = new SelectionFilter(filter);
                 // SelectAll with a filter on DXF group code 8 (the layer name) picks every entity
                 // on that layer in the active document without prompting the user.
