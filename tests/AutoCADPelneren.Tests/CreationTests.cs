@@ -71,12 +71,11 @@ namespace AutoCADPelneren.Tests
             using (var tr = doc.Database.TransactionManager.StartTransaction())
             {
                 var entities = Drawing.Layer(tr);
-                // Each rack: outline, hatch and flow arrow; then the row's data hatch.
-                Assert.Equal(3, entities.OfType<MLeader>().Count());
-                Assert.Equal(3, entities.OfType<Polyline>().Count());
+                // The row's data hatch comes after its racks' outlines, hatches and arrows.
                 Assert.Equal(row.Name, entities.OfType<Hatch>().Last().getDataToDump().Name);
                 Assert.Equal(row.EntityID, entities.OfType<Hatch>().Last().ObjectId.OldId);
             }
+            AssertDrawnRow(doc, 3);
 
             CreateModeCommand.DuplicateCopy = 2;
             CreateModeCommand.Instance().reDefinedPreviousRackrow();
